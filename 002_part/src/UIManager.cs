@@ -276,7 +276,7 @@ public class UIManager : MonoBehaviour
     public void OnNativeShareButton()
     {
         PlayButtonPushedSound(0);
-        Camera.main.GetComponent<NativeShare>().ShareScreenshotWithText();
+        Camera.main.GetComponent<ShareImage>().Share();
     }
 
     public void OnGameCenterButton()
@@ -424,7 +424,7 @@ public class UIManager : MonoBehaviour
             timeBar.SetSize(50);
 
             // CurrentPet must not be null when changeStep is set.
-            if (SpawnScript.Instance.CurrentPet.State == ActionState.IDLE) {
+            if (SpawnScript.Instance.CurrentPet.State == CatState.Idle) {
                 SpawnScript.Instance.RemoveCurrentPet(SpawnScript.Instance.CurrentPet, false);
             }
         } else {

@@ -7,9 +7,6 @@ using System.Text;
 
 namespace CrossPromo
 {
-	public delegate void RequestFocusDelegate (StandardDelegate _callback); //e.g. lock native button input
-	public delegate void ReleaseFocusDelegate ();	//e.g. release native button input
-	public delegate void StandardDelegate ();	//called on crosspromo elements clicked 
 	
 	public class Options{
 		public string id; //your app identifier to get banners for, e.g. IOS3101 or 10007

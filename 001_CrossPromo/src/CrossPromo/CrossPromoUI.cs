@@ -6,7 +6,6 @@ using System.IO;
 namespace CrossPromo
 {
 	//general settings
-	public enum State{none, start, full};
 	public class uiBanner{
 		public string name;
 		public GameObject obj;
