@@ -61,7 +61,7 @@ namespace UnityEngine
             invokes.RemoveAll(i => !i.owner);
             foreach (var l in later.ToList())
                 if (l.due <= Time.time && l.frame < Time.frameCount) { later.Remove(l); l.action(); }
-            // GUI: GUILayout.BeginFrame();
+            GUILayout.BeginFrame();
             foreach (var c in Live()) Call(c, "OnGUI");
             foreach (var o in pendingDestroy.ToList()) DestroyNow(o);
             pendingDestroy.Clear();
