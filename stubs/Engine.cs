@@ -17,6 +17,9 @@ namespace UnityEngine
         internal static List<Invocation> invokes = new List<Invocation>();
         static List<(float due, int frame, Action action)> later = new List<(float, int, Action)>();
 
+        /// <summary>Stand-in only: every object of the scene, inactive ones too, for the host.</summary>
+        public static IEnumerable<GameObject> AllObjects => objects.ToList();
+
         /// <summary>The device's connection, as Application.internetReachability reports it.</summary>
         public static bool Online = true;
 
