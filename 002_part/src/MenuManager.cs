@@ -10,7 +10,7 @@ public class MenuManager : MonoBehaviour {
     public GameObject ParticleEffectCamera;
     public RawImage ParticleEffectImage;
 
-    private BlendPanel blendPanel;
+    [SerializeField] private BlendPanel blendPanel;
     public int Step;
 
     public static MenuManager Instance {
