@@ -24,11 +24,15 @@ public class AudioPlayer : MonoBehaviour
     #region Singleton
     /// <summary>
     /// Looked up lazily, so it already works from another object's Awake, whichever runs first.
+    /// A scene without one gets its own.
     /// </summary>
     public static AudioPlayer Instance {
         get {
             if (_instance == null) {
                 _instance = FindObjectOfType<AudioPlayer>();
+            }
+            if (_instance == null) {
+                _instance = new GameObject("AudioPlayer").AddComponent<AudioPlayer>();
             }
 
             return _instance;
@@ -168,8 +172,14 @@ public class AudioPlayer : MonoBehaviour
 
     public bool IsSoundPlaying(string name)
     {
+        AudioClip clip;
+        if (!_clips.TryGetValue(name, out clip)) {
+            // A clip never loaded has never played.
+            return false;
+        }
+
         foreach (AudioSource source in _soundSources) {
-            if (source.clip != null && source.clip.name == name && (source.isPlaying || _pausedSources.Contains(source))) {
+            if (source.clip == clip && (source.isPlaying || _pausedSources.Contains(source))) {
                 return true;
             }
         }
