@@ -149,7 +149,7 @@ namespace UnityEngine.SocialPlatforms
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
     // The game's scripts only import this namespace; nothing in it is called.
-    public static class GameCenterNamespace
+    internal static class GameCenterNamespace
     {
     }
 }

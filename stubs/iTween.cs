@@ -21,7 +21,7 @@ public class iTween : MonoBehaviour
     float from, to, duration, delayLeft, elapsed;
     Vector3 amount;
     float applied;          // share of amount already applied (MoveBy, RotateBy)
-    bool pingPong, forward = true, started, stopped;
+    bool pingPong, forward = true, begun, stopped;
 
     public static Hashtable Hash(params object[] args)
     {
@@ -51,7 +51,9 @@ public class iTween : MonoBehaviour
     {
         foreach (iTween tween in live.ToArray())
         {
-            if (ReferenceEquals(tween.owner, target))
+            if (!tween)
+                live.Remove(tween);
+            else if (ReferenceEquals(tween.owner, target))
                 tween.End();
         }
     }
@@ -86,13 +88,13 @@ public class iTween : MonoBehaviour
             return;
 
         float dt = Time.deltaTime;
-        if (!started)
+        if (!begun)
         {
             delayLeft -= dt;
             if (delayLeft > 0f)
                 return;
             dt = -delayLeft;
-            started = true;
+            begun = true;
             Send("onstart");
             if (stopped)
                 return;
