@@ -4,6 +4,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,6 +45,20 @@ public class Host
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+    /// <summary>A UI event: on a script when OBJECT names a script type, else SendMessage on that object.</summary>
+    static void Click(string target, string method, object arg)
+    {
+        var type = typeof(Controller).Assembly.GetTypes().FirstOrDefault(t => t.Name == target && typeof(Component).IsAssignableFrom(t));
+        var script = type != null ? UnityEngine.Object.FindObjectOfType(type) : null;
+        if (script == null) { Find(target).SendMessage(method, arg); return; }
+        var m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            ?? throw new ArgumentException("no method " + method + " on " + target);
+        var ps = m.GetParameters();
+        var args = ps.Select((q, i) => i == 0 && arg != null ? Convert.ChangeType(arg is GameObject g && q.ParameterType != typeof(GameObject) ? g.name : arg, q.ParameterType)
+                                                : q.HasDefaultValue ? q.DefaultValue : null).ToArray();
+        m.Invoke(script, args);
+    }
+
     /// <summary>Carries out one command; null to quit, else what it shows.</summary>
     public string Run(string line)
     {
@@ -56,7 +71,7 @@ public class Host
                 case "quit": return null;
                 case "wait": Wait(F(p[1])); return "";
                 case "click":
-                    Find(p[1]).SendMessage(p[2], Arg(p.Length > 3 ? string.Join(" ", p.Skip(3)) : null));
+                    Click(p[1], p[2], Arg(p.Length > 3 ? string.Join(" ", p.Skip(3)) : null));
                     Frames(1);
                     return "";
                 case "press": case "drag": case "release":

@@ -40,6 +40,10 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); invokes.Clear(); later.Clear();
             Time.Reset(); Input.Reset(); Resources.Reset(); PlayerPrefs.Reset();
             Online = true;
+            Debug.Lines.Clear(); Application.OpenedUrls.Clear(); AndroidJavaObject.Calls.Clear();
+            Advertisements.Advertisement.NextResult = Advertisements.ShowResult.Finished;
+            SocialPlatforms.SocialRecord.Achievements.Clear(); SocialPlatforms.SocialRecord.Scores.Clear();
+            StoreStandIn.AnswerPaid = false; StoreStandIn.Requests.Clear();
         }
 
         /// <summary>One frame of the player loop, dt seconds long.</summary>

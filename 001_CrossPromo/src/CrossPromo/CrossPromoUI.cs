@@ -43,6 +43,16 @@ namespace CrossPromo
 		private Options options;
 		private List<uiBanner> banners = new List<uiBanner>();
 		
+		public void Init(Options _options){	//take the options and texts, start hidden
+			options = _options;
+			textStartButton.text = options.textStartButton;
+			textTitleBanner.text = options.textTitleBanner;
+			popup.Init(options);
+			popup.gameObject.SetActive(false);
+			objNewCounter.SetActive(false);
+			SetState(State.hide);
+		}
+
 		public bool AddBanner(string _name, string _link, string _path, int _index){
 			if(!File.Exists(_path)){
 				return false;
