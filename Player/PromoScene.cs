@@ -20,7 +20,8 @@ public static partial class Scene
         var panel = ui2.objBanners = Obj("CrossPromoBanners", root.transform, false);
         ui2.textTitleBanner = Label("Title", panel.transform);
         ui2.bannerGroup = Obj("BannerGroup", panel.transform).transform;
-        ui2.objBtnFacebook = Obj("FacebookButton", panel.transform);
+        // The list's banners come at their line's index (from 1): the facebook button heads the group.
+        ui2.objBtnFacebook = Obj("FacebookButton", ui2.bannerGroup);
         ui2.objBtnExit = Obj("ExitButton", panel.transform);
         var popupGo = Obj("ParentalPopup", root.transform, false);
         var popup = ui2.popup = Add<CrossPromo.CrossPromoPopup>(popupGo);

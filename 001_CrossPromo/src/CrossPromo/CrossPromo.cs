@@ -225,7 +225,7 @@ namespace CrossPromo
 				string bname = string.Empty;
 				long bversion = 0;
 				if(pair.Length >= 3){	//from server
-					AddBanner(pair[2], (pair.Length >= 4 ? System.Convert.ToInt64(pair[3]) : 0), pair[0].Trim(), pair[1], i, true);
+					AddBanner(pair[2], (pair.Length >= 4 ? System.Convert.ToInt64(pair[3]) : 0), pair[0].Trim(), pair[1], i, _local);
 				}else{	//local
 					if(GetBannerDataFromPath(pair[1], ref bname, ref bversion)){
 						AddBanner(bname, bversion, pair[0].Trim(), pair[1], i, false);
@@ -268,7 +268,7 @@ namespace CrossPromo
 						banners[i].isNew = false;
 						return;
 					}else{	//update
-						RemoveAndDeleteBanner(_name, _version);
+						RemoveAndDeleteBanner(_name, banners[i].version);
 						isnew = true;
 						break;
 					}
