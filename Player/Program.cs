@@ -101,7 +101,7 @@ public class Host
                 default: return "unknown command: " + p[0];
             }
         }
-        catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
+        catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException)
         {
             return "bad command: " + line + " (" + e.Message + ")";
         }
