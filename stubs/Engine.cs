@@ -75,7 +75,7 @@ namespace UnityEngine
         }
 
         static List<Component> Live() =>
-            behaviours.Where(c => !c.destroyed && c.awoken && c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy).ToList();
+            behaviours.Where(c => !c.destroyed && c.awoken && c is Behaviour b && b.enabled && c.gameObject.InScene).ToList();
 
         /// <summary>A physics contact reported by the host: both sides get OnCollisionEnter2D.</summary>
         public static void Contact(GameObject a, GameObject b, string message = "OnCollisionEnter2D")
@@ -89,7 +89,7 @@ namespace UnityEngine
         {
             var hit = new Collision2D(other);
             foreach (var c in to.components.ToList())
-                if (c is MonoBehaviour m && m.enabled && !c.destroyed && to.activeInHierarchy) Call(c, message, hit, true);
+                if (c is MonoBehaviour m && m.enabled && !c.destroyed && to.InScene) Call(c, message, hit, true);
         }
 
         internal static void Activate(Component c)
@@ -190,7 +190,7 @@ namespace UnityEngine
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             foreach (var g in created) foreach (var c in g.components) if (!(c is Transform)) behaviours.Add(c);
             foreach (var g in created)
-                if (g.activeInHierarchy) foreach (var c in g.components.ToList()) Activate(c);
+                if (g.InScene) foreach (var c in g.components.ToList()) Activate(c);
             return map[original];
         }
 

@@ -46,8 +46,8 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             if (typeof(GameObject).IsAssignableFrom(type))
-                return Engine.objects.Where(g => g.activeInHierarchy).ToArray();
-            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
+                return Engine.objects.Where(g => g.InScene).ToArray();
+            return Engine.objects.Where(g => g.InScene).SelectMany(g => g.components)
                 .Where(c => !c.destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)).ToArray();
         }
 
@@ -102,20 +102,22 @@ namespace UnityEngine
             get
             {
                 for (var t = transform; t != null; t = t.parent)
-                    if (!t.gameObject.active || t.gameObject.asset || t.gameObject.destroyed) return false;
+                    if (!t.gameObject.active || t.gameObject.destroyed) return false;
                 return true;
             }
         }
+        /// <summary>Active and in the scene, not part of an asset: what the player loop and Find see.</summary>
+        internal bool InScene => activeInHierarchy && !transform.root.gameObject.asset;
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
             if (active == value) return;
-            var before = Hierarchy().Where(g => g.activeInHierarchy).ToList();
+            var before = Hierarchy().Where(g => g.InScene).ToList();
             active = value;
             foreach (var g in Hierarchy())
             {
-                bool now = g.activeInHierarchy, was = before.Contains(g);
+                bool now = g.InScene, was = before.Contains(g);
                 if (now && !was) foreach (var c in g.components.ToList()) Engine.Activate(c);
                 else if (!now && was)
                     foreach (var c in g.components.ToList())
@@ -138,7 +140,7 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             Engine.behaviours.Add(c);
-            if (activeInHierarchy) Engine.Activate(c);
+            if (InScene) Engine.Activate(c);
             return c;
         }
 
@@ -175,15 +177,15 @@ namespace UnityEngine
             if (name.Contains("/"))
             {
                 var parts = name.Trim('/').Split('/');
-                var root = Engine.objects.FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
+                var root = Engine.objects.FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.InScene);
                 var t = root?.transform.Find(string.Join("/", parts.Skip(1)));
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+                return t != null && t.gameObject.InScene ? t.gameObject : null;
             }
-            return Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            return Engine.objects.FirstOrDefault(g => g.name == name && g.InScene);
         }
-        public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+        public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.InScene);
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag && g.InScene).ToArray();
     }
 
     public class Component : Object
@@ -216,7 +218,7 @@ namespace UnityEngine
             {
                 if (_enabled == value) return;
                 _enabled = value;
-                if (awoken && go.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable");
+                if (awoken && go.InScene) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
         public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
