@@ -42,7 +42,7 @@ public static partial class Scene
         var spawn = Add<SpawnScript>(spawner);
         spawn.animalParent = Obj("AnimalParent").transform;
         spawn.MinArrowLength = 10;
-        spawn.snowBalls = balls;
+        spawn.snowBalls = Array.ConvertAll(pool.Animals, a => a.prefab);
         Set(spawn, "gameInput", gameInput);
 
         var menu = Obj("MenuManager");
@@ -111,6 +111,7 @@ public static partial class Scene
 
         // The cat picker: one card a cat, with its lock image.
         var scroll = Obj("Scroll View", ui);
+        scroll.transform.position = new Vector3(360, 640, 0);   // screen-space canvas: the picker spans the screen, centred
         Add<AudioSource>(scroll);
         var content = Obj("Content", scroll.transform);
         var cards = new List<RectTransform>();

@@ -97,7 +97,7 @@ public class Host
                         (UnityEngine.Advertisements.ShowResult)Enum.Parse(typeof(UnityEngine.Advertisements.ShowResult), p[1], true);
                     return "";
                 case "gui": GUILayout.Click(string.Join(" ", p.Skip(1))); Frames(1); return "";
-                case "show": return Show(p.Length > 1 ? Find(p[1]) : null);
+                case "show": return Show(p.Length > 1 ? Find(string.Join(" ", p.Skip(1))) : null);
                 default: return "unknown command: " + p[0];
             }
         }

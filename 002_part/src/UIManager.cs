@@ -177,10 +177,11 @@ public class UIManager : MonoBehaviour
                 timeBar.isRunning = false;
 
                 // Without a connection the rewarded popup is never opened and the close path runs
-                // at once.
-                if (!AdmobHelper.HasConnection())
+                // at once; it returns early, so currentState ends as OVER.
+                if (!AdmobHelper.HasConnection()) {
                     OnRewardedCloseButton();
-                else { 
+                    return;
+                } else { 
                     popups[1].SetActive(true);
                     popups[1].GetComponent<RewardedPopup>().StartRewardedCounter();
                 }
