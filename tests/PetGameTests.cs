@@ -1,0 +1,202 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+public class PetGameTests : GameTest
+{
+    protected static GameObject Go(string name) => GameObject.Find(name);
+    protected static string Text(string name) => Go(name).GetComponent<Text>().text;
+    protected static SpawnScript Spawner => SpawnScript.Instance;
+    protected static string State => UIManager.Instance.CurrentState;
+    protected static int Icons => Go("SnowIconField").transform.childCount;
+
+    protected void Start()
+    {
+        Launch(2);
+        Run("click UIManager OnPlayButton", "wait 1", "click UIManager AnimationComplete", "wait 3.1");
+    }
+
+    protected CatScript Throw(string target)
+    {
+        var pet = Spawner.CurrentPet;
+        Run("press 300 300", "drag 200 200", "release 200 200", "hit " + pet.name + " " + target);
+        return pet;
+    }
+
+    // P1: OnPlayButton -> play, NewGame -> spawner on with the player's pet, stage info 1.
+    [Fact]
+    public void PlayStartsThePetGame()
+    {
+        Launch(2);
+        Run("click UIManager OnPlayButton", "wait 1", "click MenuManager NewGame");
+        Assert.Equal("play", State);
+        Assert.Equal(0, MenuManager.Instance.Step);
+        Assert.Equal(new Vector3(-0.8f, -2f, 0), Go("AnimalParent/Pet_0").transform.position);
+        Run("click UIManager AnimationComplete");
+        Assert.True(Go("StageInfo").activeSelf);
+        Assert.Equal("1", Text("StageCount"));
+        Assert.Equal(3, Icons);
+        Assert.Equal(0, ScoreManager.Instance.Score);
+    }
+
+    // P1: a locked skin asks the store, which answers unpaid.
+    [Fact]
+    public void LockedSkinGoesToTheStore()
+    {
+        PlayerPrefs.SetInt("player", 1);
+        Launch(2);
+        Run("click UIManager OnPlayButton", "wait 1");
+        Assert.Equal(new[] { 1 }, StoreStandIn.Requests);
+        Assert.Equal("intro", State);
+    }
+
+    // P2: a valid drag launches the idle pet, the arrow follows and stays as ghost; idle pets hop.
+    [Fact]
+    public void DragLaunchesThePet()
+    {
+        Start();
+        var pet = Spawner.CurrentPet;
+        Run("press 300 300", "drag 200 200");
+        Assert.Equal(299, Go("Spawner/Arrow").transform.eulerAngles.z, 0);
+        Run("release 200 200");
+        Assert.Equal(CatState.Flying, pet.State);
+        var v = pet.GetComponent<Rigidbody2D>().velocity;
+        Assert.Equal(0.75f * 1280 / 720, v.x / v.y, 2);
+        Assert.True(Logged("play catLunched"));
+        var tilt = pet.transform.GetChild(0).eulerAngles.z;
+        Assert.True(tilt <= 25 || tilt >= 335);
+        Run("hit " + pet.name + " Podium", "wait 0.1");
+        Assert.Equal(299, AimingArrowGhost.Instance.transform.eulerAngles.z, 0);
+        var next = Spawner.CurrentPet;
+        Run("wait 8.1");
+        Assert.Equal(CatState.Flying, next.State);
+    }
+
+    // P3: base on the podium, a flying pet joins with a label, a pet on the podium after the base dies.
+    [Fact]
+    public void PetsBuildATower()
+    {
+        Start();
+        var base0 = Throw("Podium");
+        Assert.NotNull(base0.tower);
+        Assert.Equal(80, base0.GetComponent<Rigidbody2D>().mass);
+        Run("wait 2.1");
+        Assert.Equal(5, ScoreManager.Instance.Score);
+        var second = Throw(base0.name);
+        Assert.Same(base0.transform, second.transform.parent);
+        Assert.Null(second.GetComponent<Rigidbody2D>());
+        Assert.Equal("+5", second.GetComponentsInChildren<Text>().Last().text);
+        var third = Throw("Podium");
+        Assert.Equal(CatState.Killed, third.State);
+        Run("wait 1.1");
+        var far = Spawner.CurrentPet;
+        Run("press 300 300", "release 200 200", "move " + far.name + " 4.5 0");
+        Assert.Equal(CatState.Killed, far.State);
+    }
+
+    // P4: a stage step by the time bar, then a type-2 pet at step 2 leads to the save image.
+    [Fact]
+    public void StagesLeadToTheSaveImage()
+    {
+        Start();
+        var base0 = Throw("Podium");
+        Run("wait 2.1", "click TimeBar StopCounter");
+        Assert.Equal(1, MenuManager.Instance.Step);
+        Assert.Equal("2", Text("StageCount"));
+        Assert.Equal(1, Icons);
+        Run("wait 3.1");
+        Assert.Equal(1, Throw(base0.name).type);
+        Assert.Equal(2, MenuManager.Instance.Step);
+        Run("wait 3.1");
+        Assert.Equal(2, Throw(base0.name).type);
+        Run("wait 2.1");
+        Assert.Equal("saveImage", State);
+        Assert.Equal(ScoreManager.Instance.Score.ToString(), Go("PetCapturePopup").GetComponentInChildren<Text>().text);
+        Run("click UIManager OnCaptureButtonClick", "wait 0.2");
+        Assert.Equal("over", State);
+        Assert.True(Logged("InterstitialAd: showing"));
+    }
+
+    // P5: the reward popup counts down, its video hands the reward on; offline it is game over.
+    [Fact]
+    public void RewardAndOver()
+    {
+        Start();
+        Run("click UIManager SetState reward", "wait 1.1");
+        Assert.Equal("digit_3", Go("PetRewardedPopup").GetComponentInChildren<Image>().sprite.name);
+        Run("click UIManager OnRewardedVideoButton", "wait 0.5");
+        Assert.True(Logged("HandleRewardBasedVideoLoaded"));
+        Run("wait 1");
+        Assert.Equal(100, SocialRecord.Achievements["achievement_14"]);
+        Run("net off", "click UIManager SetState play", "click UIManager SetState reward");
+        Assert.Equal("over", State);
+        Assert.Null(Go("PetRewardedPopup"));
+        Assert.Null(Go("Spawner"));
+        Assert.True(Go("PetUpperMenu").activeSelf);
+        Assert.True(Logged("play NewScore"));
+        Assert.Contains(SocialRecord.Scores, s => s.Value == ScoreManager.Instance.Highscore);
+    }
+
+    // P6: the picker centres the kept cat, unlocks bought skins; CheckUnlock -> ShowUnlockedCats -> ClosePopup.
+    [Fact]
+    public void CatPickerAndUnlocks()
+    {
+        PlayerPrefs.SetInt("Highscore", 25);
+        Launch(2);
+        Assert.Equal(1.1f, Go("Cat (0)").transform.localScale.x, 2);
+        Assert.Equal(0.66f, Go("Cat (2)").transform.localScale.x, 2);
+        var popup = Go("NewCatsPopup").GetComponent<DisplayNewCats>();
+        Run("click DisplayNewCats ShowUnlockedCats " + popup.CheckUnlock());
+        Assert.Equal(1, PlayerPrefs.GetInt("purchasedSkin#1"));
+        Assert.True(Go("NewCat1").activeSelf);
+        Run("click DisplayNewCats ClosePopup", "move Content -160 640", "click SliderBehaviour CheckPurchases", "wait 0.2");
+        Assert.False(Go("Lock (1)").GetComponent<Image>().enabled);
+        Assert.Null(Go("NewCatFrame"));
+        Assert.Equal(1, PlayerPrefs.GetInt("player"));
+    }
+
+    // P7: hearts and snow icons.
+    [Fact]
+    public void IconRows()
+    {
+        Launch(2);
+        string Sprite(string field, int i) => Go(field).transform.GetChild(i).GetComponent<Image>().sprite?.name;
+        Run("click HeartIconField CountHeartDown", "wait 0.3");
+        Assert.Equal("heart_empty", Sprite("HeartIconField", 2));
+        Assert.Null(Sprite("HeartIconField", 1));
+        Run("click HeartIconField ResetHeartIcons");
+        Assert.Equal("heart_full", Sprite("HeartIconField", 2));
+        Run("click HeartIconField AddExtraLife");
+        Assert.Equal(new[] { "heart_full", "heart_empty", "heart_empty" }, Enumerable.Range(0, 3).Select(i => Sprite("HeartIconField", i)));
+        Run("click SnowIconField TweenIn", "wait 1.5", "click SnowIconField CountIconDown");
+        Assert.Equal(1, Go("SnowIconField").transform.GetChild(0).localScale.x, 2);
+        Assert.Equal("snow_open", Sprite("SnowIconField", 2));
+        Run("click SnowIconField ResetField 1");
+        Assert.Equal(1, Icons);
+        Run("click SnowIconField ReInit");
+        Assert.Equal(3, Icons);
+    }
+
+    // P8: blend panel, particle camera, GameOver.
+    [Fact]
+    public void MenuExtras()
+    {
+        Start();
+        Throw("Podium");
+        Run("click MenuManager BlendPanelVisibility true");
+        Assert.True(Go("BlendPanel").activeSelf);
+        Assert.Null(Go("BlendCat0"));
+        Run("click MenuManager BlendPanelVisibility false", "click MenuManager SetParticelCamera true");
+        Assert.Null(Go("BlendPanel"));
+        Assert.NotNull(Go("ParticleCamera"));
+        Assert.NotNull(Go("ParticleImage"));
+        Run("click MenuManager GameOver");
+        Assert.Null(Go("Spawner"));
+        Assert.All(Object.FindObjectsOfType<CatScript>(), c => Assert.Equal(CatState.Killed, c.State));
+        Run("wait 1.1");
+        Assert.Equal(0, Go("AnimalParent").transform.childCount);
+        Assert.Contains(SocialRecord.Scores, s => s.Value == ScoreManager.Instance.Highscore);
+    }
+}
