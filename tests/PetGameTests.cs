@@ -199,4 +199,76 @@ public class PetGameTests : GameTest
         Assert.Equal(0, Go("AnimalParent").transform.childCount);
         Assert.Contains(SocialRecord.Scores, s => s.Value == ScoreManager.Instance.Highscore);
     }
+
+    // Rule: GameInput launches only drags longer than 7 px whose angle is outside 100..260.
+    [Theory]
+    [InlineData(307, 300, false)]
+    [InlineData(308, 300, true)]
+    [InlineData(300, 400, false)]
+    [InlineData(200, 200, true)]
+    public void TapsAndRejectedAnglesThrowNothing(int x, int y, bool launched)
+    {
+        Start();
+        var pet = Spawner.CurrentPet;
+        Run("press 300 300", $"release {x} {y}");
+        Assert.Equal(launched ? CatState.Flying : CatState.Idle, pet.State);
+    }
+
+    // Rule: which contacts bring all pets down.
+    [Theory]
+    [InlineData(false, "Ground", false)]
+    [InlineData(true, "Ground", true)]
+    [InlineData(true, "Plattform", true)]
+    public void ContactsThatBringTheTowerDown(bool stack, string other, bool allDown)
+    {
+        Start();
+        var pet = Throw("Podium");
+        if (stack) pet = Throw(pet.name);
+        Run("hit " + pet.name + " " + other);
+        Assert.Equal(CatState.Killed, pet.State);
+        Assert.Equal(allDown, Object.FindObjectsOfType<CatScript>().All(c => c.State == CatState.Killed));
+    }
+
+    // Rule: the third scoring pet spends the last snow icon and shows the next stage.
+    [Theory]
+    [InlineData(2, false)]
+    [InlineData(3, true)]
+    public void SnowIconsCountToTheNextStage(int scoring, bool nextStage)
+    {
+        Start();
+        var base0 = Throw("Podium");
+        Run("wait 2.1");
+        for (int i = 1; i < scoring; i++) Throw(base0.name);
+        Assert.Equal(nextStage, Go("StageInfo") != null);
+        Assert.Equal(nextStage ? 0 : 2, Go("SnowIconField").GetComponentsInChildren<Image>().Count(i => i.sprite?.name == "snow_open"));
+        if (nextStage) Assert.Equal("2", Text("StageCount"));
+    }
+
+    // Rule: TimeBar.StopCounter -> over with one pet, next step after progress, else reward.
+    [Theory]
+    [InlineData(false, 1, "over", 0)]
+    [InlineData(true, 1, "play", 1)]
+    [InlineData(true, 2, "reward", 1)]
+    public void TimeBarStopOutcomes(bool land, int stops, string state, int step)
+    {
+        Start();
+        if (land) Throw("Podium");
+        for (int i = 0; i < stops; i++) Run("wait 3.1", "click TimeBar StopCounter");
+        Assert.Equal(state, State);
+        Assert.Equal(step, MenuManager.Instance.Step);
+    }
+
+    // Rule: CheckUnlock picks the lowest locked cat whose stackCount (0, 10, 20) the highscore reaches.
+    [Theory]
+    [InlineData(5, 0, 0)]
+    [InlineData(25, 0, 1)]
+    [InlineData(25, 1, 2)]
+    [InlineData(15, 1, 0)]
+    public void CheckUnlockChoice(int highscore, int bought1, int expected)
+    {
+        PlayerPrefs.SetInt("Highscore", highscore);
+        PlayerPrefs.SetInt("purchasedSkin#1", bought1);
+        Launch(1);
+        Assert.Equal(expected, Go("NewCatsPopup").GetComponent<DisplayNewCats>().CheckUnlock());
+    }
 }
