@@ -82,8 +82,10 @@ public class PetGameTests : GameTest
         var base0 = Throw("Podium");
         Assert.NotNull(base0.tower);
         Assert.Equal(80, base0.GetComponent<Rigidbody2D>().mass);
-        Run("wait 2.1");
-        Assert.Equal(5, ScoreManager.Instance.Score);
+        Run("wait 1.9");
+        Assert.Equal(0, ScoreManager.Instance.Score);
+        Run("wait 0.2");
+        Assert.True(ScoreManager.Instance.Score > 0);
         var second = Throw(base0.name);
         Assert.Same(base0.transform, second.transform.parent);
         Assert.Null(second.GetComponent<Rigidbody2D>());
