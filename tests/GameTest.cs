@@ -1,6 +1,9 @@
 // Shared start for the tests: a fresh main scene in a temporary save folder, launched one frame.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,8 +12,15 @@ public abstract class GameTest : IDisposable
     protected readonly Host host = new Host();
     protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "towergame-test-" + Guid.NewGuid().ToString("N"));
 
+    static readonly List<(FieldInfo field, object value)> statics = typeof(Controller).Assembly.GetTypes()
+        .Where(t => !t.ContainsGenericParameters)
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+
     protected GameTest()
     {
+        // Each test is a fresh launch of the app: the game's static state as it starts.
+        foreach (var (field, value) in statics) field.SetValue(null, value);
         Debug.Quiet = true;
         Application.persistentDataPath = dataPath;
     }

@@ -54,7 +54,7 @@ public class SpawnScript : MonoBehaviour {
 				
 				_arrowComponent._currentAnimal = value;
 				
-				SpriteRenderer firstSprite = value.prefab.GetComponentInChildren<SpriteRenderer>(true);
+				SpriteRenderer firstSprite = value.prefab.GetComponentInChildren<SpriteRenderer>();
 				
 				// Raises the spawner by half the sprite height so the pet sits above its rest
 				// point.
