@@ -10,7 +10,7 @@ public class BallGameTests : GameTest
 {
     protected static GameObject Go(string n) => GameObject.Find(n) ?? Engine.AllObjects.First(g => g.name == n);
     protected static BaseBall Ball(string n) => Go(n).GetComponent<BaseBall>();
-    protected static string Digits(string n) => string.Concat(Engine.AllObjects.First(g => g.name == n && g.GetComponent<Counter>()).GetComponentsInChildren<Image>().Select(i => i.sprite.name.Last()));
+    protected static string Digits(string n) => string.Concat(Engine.AllObjects.First(g => g.name == n && g.GetComponent<Counter>()).GetComponentsInChildren<Image>(true).Select(i => i.sprite.name.Last()));
     protected static int Reports(string id) => Debug.Lines.Count(l => l.Contains("Social: achievement " + id + " at"));
     protected void Until(Func<bool> done, int seconds = 200) { for (int i = 0; i < seconds * 10 && !done(); i++) host.Wait(0.1f); Assert.True(done()); }
 
@@ -99,7 +99,7 @@ public class BallGameTests : GameTest
         Assert.Equal(100, SocialRecord.Achievements["achievement_13"]);
         Run("wait 1");
         Assert.Equal("100", Go("CapturePopup").GetComponentInChildren<Text>().text);
-        Run("net off", "click UIController OnCaptureClosePopup");
+        Run("net off", "click UIController OnCaptureClosePopup", "wait 2");
         Assert.Equal(GameState.Over, Controller.Instance.GameState);
     }
 
