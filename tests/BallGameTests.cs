@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 
-public class BallGameTests : GameTest
+public abstract class BallTest : GameTest
 {
     protected static GameObject Go(string n) => GameObject.Find(n) ?? Engine.AllObjects.First(g => g.name == n);
     protected static BaseBall Ball(string n) => Go(n).GetComponent<BaseBall>();
@@ -18,7 +18,10 @@ public class BallGameTests : GameTest
     protected void Throw(string ball, string target, float x = 0.8f, float wait = 1.2f) =>
         Run("hit " + ball + " Plattform", "press 300 300", "drag 200 200", "release 200 200", $"move {ball} {x} -2.9", $"hit {ball} {target}", "wait " + wait);
     protected void Base() => Throw("Ball_0_0", "Podium");
+}
 
+public class BallGameTests : BallTest
+{
     // G3 aim and throw
     [Fact]
     public void AimAndThrow()
@@ -43,12 +46,17 @@ public class BallGameTests : GameTest
         Base();
         Assert.Equal(BallState.BaseTower, Ball("Ball_0_0").State);
         Assert.Equal(50f, Ball("Ball_0_0").Rigid.mass);
+        var ghost = Go("GhostSprite").GetComponent<SpriteRenderer>();
+        Run("hit Ball_0_1 Plattform");
+        Assert.Equal(0, ghost.color.a);
         Throw("Ball_0_1", "Ball_0_0", wait: 0);
         Assert.Equal("+10", Go("Ball_0_1").GetComponentInChildren<Text>().text);
         Assert.Equal(Go("Ball_0_0").transform, Go("Ball_0_1").transform.parent);
         Assert.True(Ball("Ball_0_1").Rigid == null);
         Assert.Equal("0020", Digits("GameScore"));
-        Run("wait 1.2", "hit Ball_0_2 Plattform", "hit Ball_0_2 Ball_0_0", "wait 1.2");
+        Run("wait 1.2", "hit Ball_0_2 Plattform");
+        Assert.True(ghost.color.a > 0);
+        Run("hit Ball_0_2 Ball_0_0", "wait 1.2");
         Assert.Empty(Go("BallParent").transform.Cast<Transform>());
     }
 
@@ -62,6 +70,7 @@ public class BallGameTests : GameTest
         Throw("Ball_0_2", "Ball_0_0");
         Run("wait 4");
         Assert.Equal("2", Go("RoundCount").GetComponent<Text>().text);
+        Throw("Ball_0_3", "Ball_0_0");
         Until(() => GameConfig.GameStep == 1);
         Assert.False(Go("StepIcon1").activeSelf);
     }
@@ -135,14 +144,13 @@ public class BallGameTests : GameTest
         Assert.Equal(GameState.Over, Controller.Instance.GameState);
     }
 
-    // G9 achievements: first ball, and round 2
+    // G9 achievements: first ball, lost at step 1
     [Fact]
     public void Achievements()
     {
-        Play();
-        Base();
+        ToRewarded();
         Assert.Equal(100, SocialRecord.Achievements["achievement_0"]);
-        Assert.Equal(1, Reports("achievement_0"));
+        Assert.Equal(100, SocialRecord.Achievements["achievement_11"]);
     }
 
     // G10 boards

@@ -83,6 +83,8 @@ public class Controller : MonoBehaviour
                 break;
             case GameState.Rewarded:
                 StopGameLoop(false);
+                _achievements.CheckLostNextToLastRoundAchievement();
+                _achievements.CheckLoseLastRoundAchievement();
                 break;
             case GameState.Interstitial:
                 // With no ad shown this recurses into Over. StartChange then runs for Over and

@@ -127,7 +127,6 @@ public class ScoreManager : MonoBehaviour {
             return;
         }
 		Score += CalculateScore();
-		NewHighscoreReached();
 
         if(!CheckMaxScoreReached()) {
             Scores[2].currentValue = Score;

@@ -1,0 +1,130 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+public class BallRulesTests : BallTest
+{
+    // G3 throw vector: drag / screen * 400, clamped 10..50; press point >= 15 from the corner, angle outside 100..260
+    [Theory]
+    [InlineData(300, 300, 200, 200, true, 50)]
+    [InlineData(300, 300, 299, 299, true, 10)]
+    [InlineData(300, 300, 250, 300, true, 27.78f)]
+    [InlineData(300, 300, 300, 400, false, 31.25f)]
+    [InlineData(5, 5, 0, 0, false, 10)]
+    public void ThrowVector(int px, int py, int rx, int ry, bool launched, float length)
+    {
+        Play();
+        Run($"press {px} {py}", $"drag {rx} {ry}");
+        Assert.Equal(length / 100, Go("Arrow").transform.localScale.y, 3);
+        Run($"release {rx} {ry}");
+        var ball = Ball("Ball_0_0");
+        Assert.Equal(launched ? BallState.Flying : BallState.Normal, ball.State);
+        Assert.Equal(launched ? length : 0, ball.Rigid.velocity.magnitude * 7, 1);
+    }
+
+    // G4/G12 landing band: x 0.5..1.1 in layout 0, -1.1..-0.5 in layout 1
+    [Theory]
+    [InlineData(0, 0.8f, true)]
+    [InlineData(0, 0.45f, false)]
+    [InlineData(0, 1.15f, false)]
+    [InlineData(0, -0.8f, false)]
+    [InlineData(1, -0.8f, true)]
+    [InlineData(1, 0.8f, false)]
+    public void LandingBand(int layout, float x, bool isBase)
+    {
+        Launch();
+        if (layout == 1) Run("click UIController OnPlatformPositionSwitch");
+        Run("click UIController OnPlayButton", "wait 4", "hit Ball_0_0 Plattform");
+        Run("press 300 300", "drag 200 200", "release 200 200", $"move Ball_0_0 {x} -2.9", "hit Ball_0_0 Podium");
+        Assert.Equal(isBase ? BallState.BaseTower : BallState.Destroy, Ball("Ball_0_0").State);
+    }
+
+    // G5 timer drain per frame: 0.0001 * round, 0.001 above 0.0015
+    [Theory]
+    [InlineData(1, 0.0001f)]
+    [InlineData(15, 0.0015f)]
+    [InlineData(16, 0.001f)]
+    public void TimerDrain(int round, float perFrame)
+    {
+        Play();
+        GameConfig.Round = round;
+        var bar = Go("BarFront").GetComponent<Image>();
+        float before = bar.fillAmount;
+        host.Frames(10);
+        Assert.Equal(perFrame * 10, before - bar.fillAmount, 5);
+    }
+
+    // G5 empty timer at step 0: progress since the round began -> step 1, none -> over
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1, true)]
+    [InlineData(3, false)]
+    public void StepZeroOutcome(int joins, bool nextStep)
+    {
+        Play();
+        Run("net off");
+        if (joins > 0) Base();
+        for (int i = 1; i < joins; i++) Throw("Ball_0_" + i, "Ball_0_0");
+        Until(() => GameConfig.GameStep == 1 || Controller.Instance.GameState == GameState.Over);
+        Assert.Equal(nextStep, GameConfig.GameStep == 1);
+    }
+
+    // G6 highscore: kept when beaten, not lowered, not kept when the tower fell
+    [Theory]
+    [InlineData(0, false, 10)]
+    [InlineData(50, false, 50)]
+    [InlineData(0, true, 0)]
+    public void Highscore(int kept, bool fall, int expected)
+    {
+        PlayerPrefs.SetInt("Highscore", kept);
+        Play();
+        Run("net off");
+        Base();
+        if (fall) Run("move Ball_0_0 0.8 -2.9 60");
+        Until(() => Controller.Instance.GameState == GameState.Over);
+        Assert.Equal(expected, PlayerPrefs.GetInt("Highscore"));
+        Assert.Equal(expected.ToString("0000"), Digits("Highscore"));
+    }
+
+    // G9 ball-count milestones reported once, also in a second game
+    [Fact]
+    public void BallAchievementsOnce()
+    {
+        Play();
+        Base();
+        Throw("Ball_0_1", "Ball_0_0");
+        Throw("Ball_0_2", "Ball_0_0");
+        Run("wait 4");
+        Assert.Equal(0, Reports("achievement_1"));
+        Throw("Ball_0_3", "Ball_0_0");
+        Throw("Ball_0_4", "Ball_0_0");
+        Assert.Equal(1, Reports("achievement_1"));
+        Run("net off");
+        Until(() => Controller.Instance.GameState == GameState.Over);
+        Run("click UIController OnPlayButton", "wait 4", "hit Ball_0_0 Plattform");
+        Base();
+        Assert.Equal(1, Reports("achievement_0"));
+    }
+
+    // G7/G8 rewarded outcomes online (finished, skipped, failed) and offline
+    [Theory]
+    [InlineData(true, "finished", GameState.Play)]
+    [InlineData(true, "skipped", GameState.Over)]
+    [InlineData(true, "failed", GameState.Over)]
+    [InlineData(false, null, GameState.Over)]
+    public void RewardedOutcome(bool online, string ad, GameState end)
+    {
+        Play();
+        Base();
+        if (!online) Run("net off");
+        Until(() => Controller.Instance.ChangeState != GameState.Play);
+        Assert.Equal(online, Go("RewardedPopup").activeSelf);
+        if (online) Run("ad " + ad, "click UIController OnRewardedShowVideo");
+        Run("wait 3");
+        Assert.Equal(end, Controller.Instance.GameState);
+        Assert.Equal(online && ad != "finished", Logged("InterstitialAd: showing"));
+        Assert.Equal(ad == "finished", SocialRecord.Achievements.ContainsKey("achievement_14"));
+    }
+}
