@@ -108,23 +108,25 @@ public class BallRulesTests : BallTest
         Assert.Equal(1, Reports("achievement_0"));
     }
 
-    // G7/G8 rewarded outcomes online (finished, skipped, failed) and offline
+    // G7/G8 rewarded outcomes online (video finished, skipped, failed, lost connection, countdown) and offline
     [Theory]
-    [InlineData(true, "finished", GameState.Play)]
-    [InlineData(true, "skipped", GameState.Over)]
-    [InlineData(true, "failed", GameState.Over)]
-    [InlineData(false, null, GameState.Over)]
-    public void RewardedOutcome(bool online, string ad, GameState end)
+    [InlineData(true, "finished", false)]
+    [InlineData(true, "skipped", true)]
+    [InlineData(true, "failed", true)]
+    [InlineData(true, "offline", false)]
+    [InlineData(true, null, true)]
+    [InlineData(false, null, false)]
+    public void RewardedOutcome(bool online, string ad, bool interstitial)
     {
         Play();
         Base();
         if (!online) Run("net off");
         Until(() => Controller.Instance.ChangeState != GameState.Play);
         Assert.Equal(online, Go("RewardedPopup").activeSelf);
-        if (online) Run("ad " + ad, "click UIController OnRewardedShowVideo");
-        Run("wait 3");
-        Assert.Equal(end, Controller.Instance.GameState);
-        Assert.Equal(online && ad != "finished", Logged("InterstitialAd: showing"));
+        if (ad != null) Run(ad == "offline" ? "net off" : "ad " + ad, "click UIController OnRewardedShowVideo");
+        Run("wait 7");
+        Assert.Equal(ad == "finished" ? GameState.Play : GameState.Over, Controller.Instance.GameState);
+        Assert.Equal(interstitial, Logged("InterstitialAd: showing"));
         Assert.Equal(ad == "finished", SocialRecord.Achievements.ContainsKey("achievement_14"));
     }
 }

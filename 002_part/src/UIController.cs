@@ -283,7 +283,8 @@ public class UIController : MonoBehaviour {
         // GameState is set directly rather than through ChangeGameState, so no StartChange or
         // CompleteChange runs here.
         Controller.Instance.GameState = GameState.Rewarded;
-        AdmobHelper.ShowUnitysAd();
+        if (!AdmobHelper.ShowUnitysAd())
+            OnRewardedClosePopup();
     }
 
 	public void OnRewardedVideoComplete()
