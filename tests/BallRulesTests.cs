@@ -88,19 +88,22 @@ public class BallRulesTests : BallTest
         Assert.Equal(expected.ToString("0000"), Digits("Highscore"));
     }
 
-    // G9 ball-count milestones reported once, also in a second game
+    // G9 milestones (5 balls, 2 completed rounds) reported once, also in a second game
     [Fact]
-    public void BallAchievementsOnce()
+    public void AchievementsOnceAtMilestones()
     {
         Play();
         Base();
         Throw("Ball_0_1", "Ball_0_0");
         Throw("Ball_0_2", "Ball_0_0");
         Run("wait 4");
-        Assert.Equal(0, Reports("achievement_1"));
+        Assert.Equal(0, Reports("achievement_1") + Reports("achievement_6"));
         Throw("Ball_0_3", "Ball_0_0");
         Throw("Ball_0_4", "Ball_0_0");
         Assert.Equal(1, Reports("achievement_1"));
+        Throw("Ball_0_5", "Ball_0_0");
+        Run("wait 4");
+        Assert.Equal(1, Reports("achievement_6"));
         Run("net off");
         Until(() => Controller.Instance.GameState == GameState.Over);
         Run("click UIController OnPlayButton", "wait 4", "hit Ball_0_0 Plattform");

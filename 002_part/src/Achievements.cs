@@ -52,8 +52,9 @@ public ScoreAchievement [] achievementList;
 
 	public void CheckRoundAchievment() {
 
-		// Counts completed rounds. Round 3 means 2 rounds done, which reports achievement 6.
-		var rounds = GameConfig.Round - 1;
+		// Counts completed rounds. Round is already one past the shown round, so Round 4 means 2
+		// rounds done, which reports achievement 6.
+		var rounds = GameConfig.Round - 2;
 
 		if(rounds == 2) {
 
