@@ -60,14 +60,8 @@ public static partial class Scene
 
         // The pet game's UI.
         var popup = Obj("Popup", ui, false);
-        var rewarded = Obj("PetRewardedPopup", ui, false);
-        var counter = Add<CounterSingle>(Obj("PetRewardedCounter", rewarded.transform));
-        Set(counter, "numberSprites", digits);
-        Set(counter, "displayObject", Img("Digit", counter.transform));
-        Add<RewardedPopup>(rewarded).rewardedCounter = counter;
-        var image = Obj("PetCapturePopup", ui, false);
-        Label("Score", image.transform);
-        Add<CapturePopup>(image);
+        var rewarded = RewardedPopup("PetRewardedPopup", ui);
+        var image = CapturePopup("PetCapturePopup", ui);
         var stageInfo = Obj("StageInfo", ui, false);
         Img("StageImage", stageInfo.transform);
         Label("StageCount", stageInfo.transform);
