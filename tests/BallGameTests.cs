@@ -234,6 +234,12 @@ public class BallGameTests : BallTest
         Assert.True(Go("NoAdsButton").GetComponent<Image>().enabled);
         Assert.Equal(100, SocialRecord.Achievements["achievement_14"]);
         Assert.Equal("intro", Go("Log").GetComponent<Text>().text);
+        var off = new GameObject("Hidden console");
+        off.SetActive(false);
+        off.AddComponent<CheatConsole>().show = false;
+        off.SetActive(true);
+        host.Frames(1);
+        Assert.False(off);
     }
 
     // G16 back key
