@@ -121,6 +121,7 @@ public class Host
                          .Append(image.enabled ? "" : " (off)");
             var group = g.GetComponent<CanvasGroup>(); if (group) sb.Append(" alpha ").Append(group.alpha.ToString("F2", CultureInfo.InvariantCulture));
             var toggle = g.GetComponent<Toggle>(); if (toggle) sb.Append(" toggle ").Append(toggle.isOn ? "on" : "off");
+            var body = g.GetComponent<Rigidbody2D>(); if (body) sb.Append(" velocity ").Append(body.velocity);
             sb.AppendLine();
             foreach (Transform c in t) Walk(c, depth + 1);
         }
