@@ -180,6 +180,7 @@ public class BallGameTests : BallTest
         Run("click UIManager OnAudioToggle");
         Assert.Equal(0, PlayerPrefs.GetInt("soundMuted"));
         Assert.True(Logged("play backgroundMusic"));
+        Assert.True(AudioPlayer.Instance.IsSoundPlaying("backgroundMusic"));
     }
 
     // G12 layout switch

@@ -178,7 +178,7 @@ public class AudioPlayer : MonoBehaviour
             return false;
         }
 
-        foreach (AudioSource source in _soundSources) {
+        foreach (AudioSource source in AllSources()) {
             if (source.clip == clip && (source.isPlaying || _pausedSources.Contains(source))) {
                 return true;
             }
