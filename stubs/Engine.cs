@@ -242,7 +242,6 @@ namespace UnityEngine
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
-        internal bool Runs(IEnumerator r) => stack.Contains(r);
 
         internal bool Ready()
         {
@@ -307,9 +306,6 @@ namespace UnityEngine
             _parent.children.Remove(this);
             _parent.children.Insert(Math.Min(Math.Max(index, 0), _parent.children.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Vector3 position
@@ -324,15 +320,11 @@ namespace UnityEngine
             set => _localEuler = _parent == null ? value : value - _parent.eulerAngles;
         }
         public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
-        public Quaternion localRotation { get => Quaternion.Euler(_localEuler); set => _localEuler = value.eulerAngles; }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public void Rotate(Vector3 euler) => _localEuler += euler;
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Translate(Vector3 v) => position += v;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 
         public Transform Find(string path)
         {
@@ -345,7 +337,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) => Find(name);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
     }
 
     public class RectTransform : Transform

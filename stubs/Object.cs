@@ -108,7 +108,6 @@ namespace UnityEngine
         }
         /// <summary>Active and in the scene, not part of an asset: what the player loop and Find see.</summary>
         internal bool InScene => activeInHierarchy && !transform.root.gameObject.asset;
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -184,8 +183,6 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(g => g.name == name && g.InScene);
         }
         public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.InScene);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag && g.InScene).ToArray();
     }
 
     public class Component : Object
@@ -196,13 +193,11 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
@@ -221,7 +216,6 @@ namespace UnityEngine
                 if (awoken && go.InScene) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -235,10 +229,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName).Invoke(this, null));
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines) if (c.Runs(routine)) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, time, -1));
@@ -246,8 +236,6 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation(this, methodName, time, repeatRate));
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == this && i.method == methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float timeScale = 1;
         public static float fixedDeltaTime => deltaTime;
         public static int frameCount { get; private set; }
         internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
@@ -32,9 +31,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !wasHeld.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && wasHeld.Contains(key);
-        public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
     }
 
     public static class Screen
@@ -44,12 +40,10 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor }
 
     public static class Application
     {
         public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate = -1;
         /// <summary>A folder the host sets (tests use a temporary one).</summary>
         public static string persistentDataPath { get; set; } =
@@ -59,7 +53,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: the URLs opened, newest last.</summary>
         public static List<string> OpenedUrls = new List<string>();
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("[device] open URL " + url); }
-        public static void Quit() => Debug.Log("[device] quit");
     }
 
     public static class Debug
@@ -69,11 +62,9 @@ namespace UnityEngine
         public static bool Quiet;
         static void Write(string line) { Lines.Add(line); if (!Quiet) Console.WriteLine(line); }
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception e) => Write("Exception: " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
     public static class PlayerPrefs
@@ -107,10 +98,6 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString());
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetString(string key, string value) => Set(key, value);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Set("", null); }
-        public static void Save() { }
     }
 
     public class TextAsset : Object
@@ -192,13 +179,11 @@ namespace UnityEngine
         public void Stop() { startedAt = -1; pausedAt = -1; }
         public void Pause() { if (isPlaying) pausedAt = Time.time; }
         public void UnPause() { if (pausedAt >= 0) { startedAt += Time.time - pausedAt; pausedAt = -1; } }
-        public void PlayOneShot(AudioClip c) { clip = c; Play(); }
     }
 
     public class Camera : Behaviour
     {
         public static Camera main => GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>();
-        public float orthographicSize = 5;
     }
 
     public struct LayerMask
@@ -226,11 +211,8 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
     }
     public class BoxCollider2D : Collider2D { }
-    public class CircleCollider2D : Collider2D { }
-    public class PolygonCollider2D : Collider2D { }
 
     public class Collision2D
     {
@@ -245,11 +227,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     public abstract class PropertyAttribute : Attribute { }
     public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height = 8) { } }
-    public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } }
-    public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } }
     public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
