@@ -103,18 +103,19 @@ public static partial class Scene
         Add<Button>(noAds);
         Add<HideIfNeeded>(noAds);
 
-        // The cat picker: one card a cat, with its lock image.
+        // The cat picker: card 0 (the -1 player entry) and one card a cat; SliderBehaviour reads card i as
+        // skin i - 1, so cards 2 and up carry the lock "Lock (i - 1)".
         var scroll = Obj("Scroll View", ui);
         scroll.transform.position = new Vector3(360, 640, 0);   // screen-space canvas: the picker spans the screen, centred
         Add<AudioSource>(scroll);
         var content = Obj("Content", scroll.transform);
         var cards = new List<RectTransform>();
-        for (int i = 0; i < PetCount; i++)
+        for (int i = 0; i <= PetCount; i++)
         {
             var card = Obj("Cat (" + i + ")", content.transform);
             Add<Image>(card);
             Add<Button>(card).enabled = false;
-            Add<Image>(Obj("Lock (" + i + ")", card.transform));
+            if (i >= 2) Add<Image>(Obj("Lock (" + (i - 1) + ")", card.transform));
             cards.Add((RectTransform)card.transform);
         }
         var slider = Add<SliderBehaviour>(scroll);

@@ -45,13 +45,15 @@ public class Host
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    /// <summary>A UI event: on a script when OBJECT names a script type, else SendMessage on that object.</summary>
+    /// <summary>A UI event: on a script (or a public static method of its type) when OBJECT names a script type, else
+    /// SendMessage on that object.</summary>
     static void Click(string target, string method, object arg)
     {
         var type = typeof(Controller).Assembly.GetTypes().FirstOrDefault(t => t.Name == target && typeof(Component).IsAssignableFrom(t));
         var script = type != null ? UnityEngine.Object.FindObjectOfType(type) : null;
         if (script == null) { Find(target).SendMessage(method, arg); return; }
         var m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            ?? type.GetMethod(method, BindingFlags.Static | BindingFlags.Public)
             ?? throw new ArgumentException("no method " + method + " on " + target);
         var ps = m.GetParameters();
         var args = ps.Select((q, i) => i == 0 && arg != null ? Convert.ChangeType(arg is GameObject g && q.ParameterType != typeof(GameObject) ? g.name : arg, q.ParameterType)
@@ -77,6 +79,11 @@ public class Host
                 case "press": case "drag": case "release":
                     Input.mousePosition = new Vector3(F(p[1]), F(p[2]), 0);
                     if (p[0] != "drag") Input.SetKey(KeyCode.Mouse0, p[0] == "press");
+                    Frames(1);
+                    return "";
+                case "toggle":
+                    var toggle = Find(p[1]).GetComponent<Toggle>() ?? throw new ArgumentException("no Toggle on " + p[1]);
+                    toggle.isOn = !toggle.isOn;
                     Frames(1);
                     return "";
                 case "key":

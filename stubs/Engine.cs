@@ -77,12 +77,22 @@ namespace UnityEngine
         static List<Component> Live() =>
             behaviours.Where(c => !c.destroyed && c.awoken && c is Behaviour b && b.enabled && c.gameObject.InScene).ToList();
 
-        /// <summary>A physics contact reported by the host: both sides get OnCollisionEnter2D.</summary>
+        /// <summary>A physics contact reported by the host: both sides get OnCollisionEnter2D, and so does
+        /// the GameObject holding the Rigidbody2D of each side, once, where that is another object.</summary>
         public static void Contact(GameObject a, GameObject b, string message = "OnCollisionEnter2D")
         {
             if (!HasCollider(a) || !HasCollider(b)) return;
+            GameObject bodyA = Body(a), bodyB = Body(b);
             Deliver(a, b, message);
             Deliver(b, a, message);
+            if (bodyA && bodyA != a && bodyA != b) Deliver(bodyA, b, message);
+            if (bodyB && bodyB != a && bodyB != b && bodyB != bodyA) Deliver(bodyB, a, message);
+        }
+        static GameObject Body(GameObject g)
+        {
+            for (var t = g.transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponent<Rigidbody2D>()) return t.gameObject;
+            return null;
         }
         static bool HasCollider(GameObject g) => g && g.GetComponentsInChildren<Collider2D>().Any(c => c.enabled);
         static void Deliver(GameObject to, GameObject other, string message)

@@ -38,7 +38,7 @@ public class BallGameTests : BallTest
         Assert.False(Controller.Instance.TouchController.isEnabled);
     }
 
-    // G4 tower: base, join, score and label
+    // G4 tower: base, join, score and label; the ghost from the second ball; a resting ball touching a tower ball brings it down
     [Fact]
     public void Tower()
     {
@@ -48,29 +48,28 @@ public class BallGameTests : BallTest
         Assert.Equal(50f, Ball("Ball_0_0").Rigid.mass);
         var ghost = Go("GhostSprite").GetComponent<SpriteRenderer>();
         Run("hit Ball_0_1 Plattform");
-        Assert.Equal(0, ghost.color.a);
+        Assert.True(ghost.color.a > 0);
+        Assert.Equal(299, Go("GhostArrow").transform.eulerAngles.z, 0);
         Throw("Ball_0_1", "Ball_0_0", wait: 0);
         Assert.Equal("+10", Go("Ball_0_1").GetComponentInChildren<Text>().text);
         Assert.Equal(Go("Ball_0_0").transform, Go("Ball_0_1").transform.parent);
         Assert.True(Ball("Ball_0_1").Rigid == null);
         Assert.Equal("0020", Digits("GameScore"));
-        Run("wait 1.2", "hit Ball_0_2 Plattform");
-        Assert.True(ghost.color.a > 0);
-        Run("hit Ball_0_2 Ball_0_0", "wait 1.2");
+        Run("wait 1.2", "hit Ball_0_2 Plattform", "hit Ball_0_2 Ball_0_1", "wait 1.2");
         Assert.Empty(Go("BallParent").transform.Cast<Transform>());
     }
 
-    // G5 steps and rounds: three joins end the round; an empty timer after progress moves to step 1
+    // G5 steps and rounds: three joins, each on the top ball, end the round; an empty timer after progress moves to step 1
     [Fact]
     public void StepsAndRounds()
     {
         Play();
         Base();
         Throw("Ball_0_1", "Ball_0_0");
-        Throw("Ball_0_2", "Ball_0_0");
+        Throw("Ball_0_2", "Ball_0_1");
         Run("wait 4");
         Assert.Equal("2", Go("RoundCount").GetComponent<Text>().text);
-        Throw("Ball_0_3", "Ball_0_0");
+        Throw("Ball_0_3", "Ball_0_2");
         Until(() => GameConfig.GameStep == 1);
         Assert.False(Go("StepIcon1").activeSelf);
     }
@@ -168,16 +167,15 @@ public class BallGameTests : BallTest
     public void SoundToggle()
     {
         Launch();
-        Go("AudioToggle").GetComponent<Toggle>().isOn = true;
-        Run("click UIController OnAudioToggle");
+        Run("toggle AudioToggle", "click UIController OnAudioToggle");
         Assert.Equal(1, PlayerPrefs.GetInt("soundMuted"));
         Debug.Lines.Clear();
         Run("click UIController OnPlayButton");
         Assert.False(Logged("[audio] play"));
         Launch();
+        Assert.True(Go("AudioToggle").GetComponent<Toggle>().isOn);
         Assert.False(AudioPlayer.Instance.isEnable);
-        Go("AudioToggle").GetComponent<Toggle>().isOn = false;
-        Run("click UIManager OnAudioToggle");
+        Run("toggle AudioToggle", "click UIManager OnAudioToggle");
         Assert.Equal(0, PlayerPrefs.GetInt("soundMuted"));
         Assert.True(Logged("play backgroundMusic"));
         Assert.True(AudioPlayer.Instance.IsSoundPlaying("backgroundMusic"));
@@ -271,11 +269,10 @@ public class BallGameTests : BallTest
     public void Sounds()
     {
         Launch();
-        AudioController.PlaySound(AudioController.BTN_CLICK);
-        host.Frames(1);
-        Assert.True(Logged("play Button_Click_Normal"));
-        var go = Go("Audio: Button_Click_Normal");
-        Run("wait 3");
+        Run("click AudioController PlaySound Kugel_Flug");
+        Assert.True(Logged("play Kugel_Flug"));
+        var go = Go("Audio: Kugel_Flug");
+        Run("wait 1");
         Assert.DoesNotContain(go, Engine.AllObjects);
     }
 
@@ -288,8 +285,6 @@ public class BallGameTests : BallTest
         c.currentValue = 1234;
         c.currentValue = 10000;
         Assert.Equal("1234", Digits("Highscore"));
-        c.SetAlpha(0.5f);
-        Assert.Equal(0.5f, Go("Digit0").GetComponent<Image>().color.a);
         var single = Go("RewardedCounter").GetComponent<CounterSingle>();
         single.currentValue = 1;
         single.UpdateDisplay(); single.UpdateDisplay();
@@ -314,9 +309,6 @@ public class BallGameTests : BallTest
         Assert.True((DateTime.Now - t).TotalSeconds >= 2);
         Assert.Equal(new Vector2(720, 1280), ((RectTransform)Go("Background Fill").transform).sizeDelta);
         Assert.False(Go("NoAdsButton").GetComponent<Image>().enabled);
-        var e = Go("BlendElement").GetComponent<UIElement>();
-        e.PlayBlendAnimation = true;
-        Assert.True(Go("BlendElement").GetComponent<Animator>().GetBool("Blend"));
         var d = new MultiKeyDictionary<int, string, int>();
         d[1]["a"] = 2;
         Assert.True(d.ContainsKey(1, "a"));

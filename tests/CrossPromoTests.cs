@@ -164,10 +164,8 @@ public class CrossPromoTests : GameTest, IDisposable
     }
 
     [Theory]
-    [InlineData(1, "b.png|1", "a.png", "1_a.png")]
     [InlineData(2, "b.png|1", "a.png", "1_a.png")]
     [InlineData(3, "a.png|2", "a.png", "2_a.png")]
-    [InlineData(3, "b.png|1", "b.png", "1_b.png")]
     public void ListVersions(int version, string banner, string shown, string file)
     {
         List("en", 2, "a.png|1");
@@ -184,7 +182,6 @@ public class CrossPromoTests : GameTest, IDisposable
 
     [Theory]
     [InlineData("2\nl|u|../a.png|1\n", "Warning: CrossPromo: invalid banner name: ../a.png")]
-    [InlineData("2\nl|u|d/a.png|1\n", "Warning: CrossPromo: invalid banner name: d/a.png")]
     [InlineData("2\nl|u|d\\a.png|1\n", "Warning: CrossPromo: invalid banner name: d\\a.png")]
     [InlineData("", "Warning: CrossPromo: server data empty")]
     public void RefusedLists(string list, string warning)

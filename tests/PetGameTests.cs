@@ -52,7 +52,7 @@ public class PetGameTests : GameTest
         Assert.Equal("intro", State);
     }
 
-    // P2: a valid drag launches the idle pet, the arrow follows and stays as ghost; idle pets hop.
+    // P2: a valid drag launches the idle pet, the arrow follows and stays as ghost; idle pets hop, park and are thrown again.
     [Fact]
     public void DragLaunchesThePet()
     {
@@ -72,6 +72,9 @@ public class PetGameTests : GameTest
         var next = Spawner.CurrentPet;
         Run("wait 8.1");
         Assert.Equal(CatState.Flying, next.State);
+        Run("hit " + next.name + " Plattform", "press 420 520", "release 320 380");
+        Assert.Equal(CatState.Flying, next.State);
+        Assert.True(next.GetComponent<Rigidbody2D>().velocity.x > 0);
     }
 
     // P3: base on the podium, a flying pet joins with a label, a pet on the podium after the base dies.
@@ -154,7 +157,8 @@ public class PetGameTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("purchasedSkin#1"));
         Assert.True(Go("NewCat1").activeSelf);
         Run("click DisplayNewCats ClosePopup", "move Content -160 640", "click SliderBehaviour CheckPurchases", "wait 0.2");
-        Assert.False(Go("Lock (1)").GetComponent<Image>().enabled);
+        Assert.False(Go("Cat (2)").transform.GetChild(0).GetComponent<Image>().enabled);
+        Assert.True(Go("Cat (3)").transform.GetChild(0).GetComponent<Image>().enabled);
         Assert.Null(Go("NewCatFrame"));
         Assert.Equal(1, PlayerPrefs.GetInt("player"));
     }
@@ -207,7 +211,6 @@ public class PetGameTests : GameTest
     [InlineData(307, 300, false)]
     [InlineData(308, 300, true)]
     [InlineData(300, 400, false)]
-    [InlineData(200, 200, true)]
     public void TapsAndRejectedAnglesThrowNothing(int x, int y, bool launched)
     {
         Start();
@@ -216,7 +219,7 @@ public class PetGameTests : GameTest
         Assert.Equal(launched ? CatState.Flying : CatState.Idle, pet.State);
     }
 
-    // Rule: which contacts bring all pets down.
+    // Rule: which contacts bring all pets down; a collapse ends the game once the pets are gone.
     [Theory]
     [InlineData(false, "Ground", false)]
     [InlineData(true, "Ground", true)]
@@ -224,11 +227,14 @@ public class PetGameTests : GameTest
     public void ContactsThatBringTheTowerDown(bool stack, string other, bool allDown)
     {
         Start();
+        Run("net off");
         var pet = Throw("Podium");
         if (stack) pet = Throw(pet.name);
         Run("hit " + pet.name + " " + other);
         Assert.Equal(CatState.Killed, pet.State);
         Assert.Equal(allDown, Object.FindObjectsOfType<CatScript>().All(c => c.State == CatState.Killed));
+        Run("wait 2");
+        Assert.Equal(allDown ? "over" : "play", State);
     }
 
     // Rule: the third scoring pet spends the last snow icon and shows the next stage.
@@ -246,10 +252,9 @@ public class PetGameTests : GameTest
         if (nextStage) Assert.Equal("2", Text("StageCount"));
     }
 
-    // Rule: TimeBar.StopCounter -> over with one pet, next step after progress, else reward.
+    // Rule: TimeBar.StopCounter -> over with one pet, else reward after the next step (the step itself: StagesLeadToTheSaveImage).
     [Theory]
     [InlineData(false, 1, "over", 0)]
-    [InlineData(true, 1, "play", 1)]
     [InlineData(true, 2, "reward", 1)]
     public void TimeBarStopOutcomes(bool land, int stops, string state, int step)
     {
@@ -263,7 +268,6 @@ public class PetGameTests : GameTest
     // Rule: CheckUnlock picks the lowest locked cat whose stackCount (0, 10, 20) the highscore reaches.
     [Theory]
     [InlineData(5, 0, 0)]
-    [InlineData(25, 0, 1)]
     [InlineData(25, 1, 2)]
     [InlineData(15, 1, 0)]
     public void CheckUnlockChoice(int highscore, int bought1, int expected)

@@ -104,9 +104,9 @@ public class GameStepTimer : MonoBehaviour {
         {
             if (GameConfig.GameStep == 0)
             {
-                // Step 0 advances if LastCount grew since the loop began. Equal counts end the
-                // game, and a lower LastCount only stops the timer.
-                if (GameConfig.LastCount > GameConfig.LastTempCount)
+                // Step 0 advances if LastCount grew or any score exists. Equal counts with no
+                // score end the game, and a lower LastCount only stops the timer.
+                if (GameConfig.LastCount > GameConfig.LastTempCount || Controller.Instance.ScoreController.Score > 0)
                 {
                     GameConfig.GameStep++;
                     Controller.Instance.UIController.StartTweenInStepIcons();

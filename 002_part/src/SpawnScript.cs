@@ -142,6 +142,8 @@ public class SpawnScript : MonoBehaviour {
 			
 		if (UIManager.Instance.CurrentState == "play")
 		{
+			SetGameOver();
+
 			if (!waitToSpawn && CurrentPet == null && canSpawn)
 				InstantiateNewAnimal();
 

@@ -64,8 +64,8 @@ public class TouchController : MonoBehaviour {
     public void EnableInput() {
         _isEnabled = true;
 
-        // The ghost appears only once BallIndex exceeds 2, from the third ball.
-        if (Controller.Instance.BallController.BallIndex > 2) {
+        // The ghost appears only once BallIndex exceeds 1.
+        if (Controller.Instance.BallController.BallIndex > 1) {
             _ghostArrow.Position = AdjustArrowPosition(true);
             _ghostArrow.Show();
         }
