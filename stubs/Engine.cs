@@ -43,7 +43,7 @@ namespace UnityEngine
             Debug.Lines.Clear(); Application.OpenedUrls.Clear(); AndroidJavaObject.Calls.Clear();
             Advertisements.Advertisement.NextResult = Advertisements.ShowResult.Finished;
             SocialPlatforms.SocialRecord.Achievements.Clear(); SocialPlatforms.SocialRecord.Scores.Clear();
-            StoreStandIn.AnswerPaid = false; StoreStandIn.Requests.Clear();
+            StoreStandIn.Requests.Clear();
         }
 
         /// <summary>One frame of the player loop, dt seconds long.</summary>
@@ -343,7 +343,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);

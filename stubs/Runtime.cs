@@ -28,7 +28,6 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { if (down) next.Add(key); else next.Remove(key); }
         internal static void BeginFrame() { wasHeld = held; held = new HashSet<KeyCode>(next); }
         internal static void Reset() { held.Clear(); wasHeld.Clear(); next.Clear(); mousePosition = Vector3.zero; }
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !wasHeld.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && wasHeld.Contains(key);
     }
@@ -168,7 +167,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake;
+        public bool loop, mute;
         float startedAt = -1, pausedAt = -1;
         public bool isPlaying => startedAt >= 0 && pausedAt < 0 && clip != null && (loop || Time.time - startedAt < clip.length);
         public void Play()
@@ -202,7 +201,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public float mass = 1, drag, angularDrag = 0.05f, gravityScale = 1, angularVelocity;
-        public bool freezeRotation, isKinematic;
+        public bool freezeRotation;
         public Vector2 velocity;
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode) =>
@@ -224,7 +223,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     public abstract class PropertyAttribute : Attribute { }
     public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }

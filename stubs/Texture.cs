@@ -26,11 +26,8 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             Resize(width, height);
         }
-
-        public TextureFormat format { get; private set; }
 
         // Decodes PNG or JPEG bytes into this texture, taking the image's size. False if they don't decode.
         public bool LoadImage(byte[] data)
@@ -58,9 +55,6 @@ namespace UnityEngine
         // Nothing to upload here: the pixels are already where they are read from.
         public void Apply() { }
 
-        // The RGBA bytes (width * height * 4).
-        public byte[] GetRawTextureData() { return pixels; }
-
         private void Resize(int w, int h)
         {
             width = w < 1 ? 1 : w;
@@ -74,7 +68,6 @@ namespace UnityEngine
         public Texture2D texture;
         public Rect rect;
         public Vector2 pivot;
-        public float pixelsPerUnit = 100f;
 
         // A host may make placeholder sprites this way.
         public Sprite() { }
@@ -85,7 +78,6 @@ namespace UnityEngine
             sprite.texture = texture;
             sprite.rect = rect;
             sprite.pivot = pivot;
-            sprite.pixelsPerUnit = pixelsPerUnit;
             return sprite;
         }
     }

@@ -29,7 +29,6 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return done; } }
         public string error { get; private set; }
         public byte[] bytes { get { return data ?? new byte[0]; } }
 

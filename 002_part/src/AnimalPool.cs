@@ -14,16 +14,8 @@ public class AnimalPool : MonoBehaviour {
         instance = this;
     }
 
-    /// <summary>
-    /// Returns null for an ID outside Animals.
-    /// </summary>
     public AnimalInfo GetAnimalWithID(int id)
     {
-        if (Animals == null || id < 0 || id >= Animals.Length) {
-            Debug.Log("AnimalPool: no animal with ID " + id);
-            return null;
-        }
-
         return Animals[id];
     }
 }

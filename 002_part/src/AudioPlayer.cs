@@ -24,15 +24,11 @@ public class AudioPlayer : MonoBehaviour
     #region Singleton
     /// <summary>
     /// Looked up lazily, so it already works from another object's Awake, whichever runs first.
-    /// A scene without one gets its own.
     /// </summary>
     public static AudioPlayer Instance {
         get {
             if (_instance == null) {
                 _instance = FindObjectOfType<AudioPlayer>();
-            }
-            if (_instance == null) {
-                _instance = new GameObject("AudioPlayer").AddComponent<AudioPlayer>();
             }
 
             return _instance;

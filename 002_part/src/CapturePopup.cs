@@ -3,20 +3,14 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The popup that offers a picture of the tower, with the score of the run. The score goes to the
-/// digit Counter when one is set, otherwise to the first Text below the popup.
+/// score label, by default the first Text below the popup.
 /// </summary>
 public class CapturePopup : MonoBehaviour {
 
-    [SerializeField] private Counter scoreCounter;
     [SerializeField] private Text scoreLabel;
 
     public void SetScore(int score)
     {
-        if (scoreCounter != null) {
-            scoreCounter.currentValue = score;
-            return;
-        }
-
         if (scoreLabel == null) {
             scoreLabel = GetComponentInChildren<Text>();
         }

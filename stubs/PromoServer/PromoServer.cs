@@ -60,22 +60,22 @@ public class PromoServer
                 string[] parts = firstLine.Split(' ');
                 if (parts.Length < 2)
                 {
-                    Respond(stream, 400, "Bad Request", "text/plain", Encoding.ASCII.GetBytes("bad request\n"), true);
+                    Respond(stream, 400, "Bad Request", "text/plain", Encoding.ASCII.GetBytes("bad request\n"));
                     return;
                 }
                 string method = parts[0].ToUpperInvariant();
-                if (method != "GET" && method != "HEAD")
+                if (method != "GET")
                 {
-                    Respond(stream, 405, "Method Not Allowed", "text/plain", Encoding.ASCII.GetBytes("method not allowed\n"), true);
+                    Respond(stream, 405, "Method Not Allowed", "text/plain", Encoding.ASCII.GetBytes("method not allowed\n"));
                     return;
                 }
                 string file = MapPath(parts[1]);
                 if (file == null || !File.Exists(file))
                 {
-                    Respond(stream, 404, "Not Found", "text/plain", Encoding.ASCII.GetBytes("not found\n"), method == "GET");
+                    Respond(stream, 404, "Not Found", "text/plain", Encoding.ASCII.GetBytes("not found\n"));
                     return;
                 }
-                Respond(stream, 200, "OK", ContentType(file), File.ReadAllBytes(file), method == "GET");
+                Respond(stream, 200, "OK", ContentType(file), File.ReadAllBytes(file));
             }
             catch (Exception) { }
         }
@@ -127,7 +127,7 @@ public class PromoServer
         }
     }
 
-    private static void Respond(NetworkStream stream, int code, string reason, string type, byte[] body, bool sendBody)
+    private static void Respond(NetworkStream stream, int code, string reason, string type, byte[] body)
     {
         string head = "HTTP/1.1 " + code + " " + reason + "\r\n" +
                       "Content-Type: " + type + "\r\n" +
@@ -135,7 +135,7 @@ public class PromoServer
                       "Connection: close\r\n\r\n";
         byte[] h = Encoding.ASCII.GetBytes(head);
         stream.Write(h, 0, h.Length);
-        if (sendBody) stream.Write(body, 0, body.Length);
+        stream.Write(body, 0, body.Length);
         stream.Flush();
     }
 
