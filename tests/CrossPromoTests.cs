@@ -178,6 +178,7 @@ public class CrossPromoTests : GameTest, IDisposable
         host.Frames(1);
         Assert.Equal(shown, Shown());
         Assert.Equal(new[] { file }, Files());
+        Assert.Equal(version > 2 ? "1" : "0", Text("NewCount"));
     }
 
     [Theory]

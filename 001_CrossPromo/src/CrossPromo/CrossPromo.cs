@@ -169,7 +169,9 @@ namespace CrossPromo
 					WWW www = new WWW(banners[i].originalURL);
 					yield return www;
 					if(string.IsNullOrEmpty(www.error)){
-						byte[] bytes = www.texture.EncodeToPNG();
+						Texture2D texture = www.texture;	//a new texture each time it is read
+						byte[] bytes = texture.EncodeToPNG();
+						Destroy(texture);
 						File.WriteAllBytes(filename, bytes);
 
 						ui.AddBanner(banners[i].name, banners[i].link, filename, banners[i].index);
@@ -258,7 +260,7 @@ namespace CrossPromo
 				Debug.LogWarning("CrossPromo: invalid banner name: " + _name);
 				return;
 			}
-			bool isnew = _local;
+			bool isnew = !_local;
 			for(int i = 0;i < banners.Count;i++){
 				if(string.Compare(banners[i].name, _name) == 0){
 					if(banners[i].version >= _version){	//already up-to-date or local data issue
@@ -274,7 +276,7 @@ namespace CrossPromo
 					}
 				}
 			}
-			banners.Add(new BannerInfo(_name, _version, _link, _originalUrl, _index, !isnew));
+			banners.Add(new BannerInfo(_name, _version, _link, _originalUrl, _index, isnew));
 			instance.ui.AddBanner(_name, _link, GetBannerSavePath(_name, _version), _index);
 		}
 		
@@ -295,7 +297,7 @@ namespace CrossPromo
 		private static void Save(){
 			File.Delete(options.pathSaveFile);
 			using (StreamWriter writer = new StreamWriter(options.pathSaveFile, false, System.Text.Encoding.Unicode)){
-				writer.Write(dataVersion.ToString() + "|" + options.language + "\n");
+				writer.Write(dataVersion.ToString() + "|" + languageUsed + "\n");
 				for(int i = 0;i < banners.Count;i++){
 					writer.Write(banners[i].link + "|" + banners[i].originalURL + "|" + banners[i].name + "|" + banners[i].version + "\n");
 				}
