@@ -1,13 +1,15 @@
 // A plain stand-in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass); not the
 // real thing. There is no device: every call is recorded in AndroidJavaObject.Calls and logged,
 // and gives back a plain value (a new AndroidJavaObject for object results, default otherwise;
-// the Intent constants the game reads give their Android values).
+// the Intent constants the game reads give their Android values). Dispose has no native reference
+// to release.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         // Stand-in only: every call made, in order, as "member arg1 arg2 ...", e.g.
         // "moveTaskToBack true", "putExtra android.intent.extra.TEXT <text>", "startActivity android.content.Intent".
@@ -58,6 +60,10 @@ namespace UnityEngine
         public override string ToString()
         {
             return description;
+        }
+
+        public void Dispose()
+        {
         }
 
         static T Result<T>(string member, object[] args)

@@ -6,12 +6,11 @@ using Xunit;
 
 public class BallRulesTests : BallTest
 {
-    // G3 throw vector: drag / screen * 400, clamped 10..50; press point >= 15 from the corner, angle outside 100..260
+    // G3 throw vector: drag / screen * 400, clamped 10..50; a drag of at least 15 px, angle outside 100..260
     [Theory]
-    [InlineData(300, 300, 299, 299, true, 10)]
+    [InlineData(300, 300, 299, 299, false, 10)]
     [InlineData(300, 300, 250, 300, true, 27.78f)]
     [InlineData(300, 300, 300, 400, false, 31.25f)]
-    [InlineData(5, 5, 0, 0, false, 10)]
     public void ThrowVector(int px, int py, int rx, int ry, bool launched, float length)
     {
         Play();

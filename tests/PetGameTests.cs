@@ -25,20 +25,21 @@ public class PetGameTests : GameTest
         return pet;
     }
 
-    // P1: OnPlayButton -> play, NewGame -> spawner on with the player's pet, stage info 1.
+    // P1: OnPlayButton -> play, AnimationComplete -> NewGame, stage info 1, then the player's pet at the spawner.
     [Fact]
     public void PlayStartsThePetGame()
     {
         Launch(2);
-        Run("click UIManager OnPlayButton", "wait 1", "click MenuManager NewGame");
+        Run("click UIManager OnPlayButton", "wait 1", "click UIManager AnimationComplete");
         Assert.Equal("play", State);
         Assert.Equal(0, MenuManager.Instance.Step);
-        Assert.Equal(new Vector3(-0.8f, -2f, 0), Go("AnimalParent/Pet_0").transform.position);
-        Run("click UIManager AnimationComplete");
         Assert.True(Go("StageInfo").activeSelf);
         Assert.Equal("1", Text("StageCount"));
         Assert.Equal(3, Icons);
         Assert.Equal(0, ScoreManager.Instance.Score);
+        Assert.Equal(0, Go("AnimalParent").transform.childCount);
+        Run("wait 3.1");
+        Assert.Equal(new Vector3(-0.8f, -2f, 0), Go("AnimalParent/Pet_0").transform.position);
     }
 
     // P1: a locked skin asks the store, which answers unpaid.
@@ -161,6 +162,8 @@ public class PetGameTests : GameTest
         Assert.True(Go("Cat (3)").transform.GetChild(0).GetComponent<Image>().enabled);
         Assert.Null(Go("NewCatFrame"));
         Assert.Equal(1, PlayerPrefs.GetInt("player"));
+        Run("move Content 0 640", "click SliderBehaviour ToggleDrag false", "wait 5");
+        Assert.Equal(-520, Go("Content").transform.localPosition.x, 0);
     }
 
     // P7: hearts and snow icons.
@@ -169,9 +172,8 @@ public class PetGameTests : GameTest
     {
         Launch(2);
         string Sprite(string field, int i) => Go(field).transform.GetChild(i).GetComponent<Image>().sprite?.name;
-        Run("click HeartIconField CountHeartDown", "wait 0.3");
-        Assert.Equal("heart_empty", Sprite("HeartIconField", 2));
-        Assert.Null(Sprite("HeartIconField", 1));
+        Run("click HeartIconField CountHeartDown", "click HeartIconField CountHeartDown", "wait 0.3");
+        Assert.Equal(new[] { null, "heart_empty", "heart_empty" }, Enumerable.Range(0, 3).Select(i => Sprite("HeartIconField", i)));
         Run("click HeartIconField ResetHeartIcons");
         Assert.Equal("heart_full", Sprite("HeartIconField", 2));
         Run("click HeartIconField AddExtraLife");
@@ -179,6 +181,8 @@ public class PetGameTests : GameTest
         Run("click SnowIconField TweenIn", "wait 1.5", "click SnowIconField CountIconDown");
         Assert.Equal(1, Go("SnowIconField").transform.GetChild(0).localScale.x, 2);
         Assert.Equal("snow_open", Sprite("SnowIconField", 2));
+        Run("click SnowIconField ResetIcons", "click SnowIconField CountIconDown");
+        Assert.Equal(new[] { "snow_used", "snow_used", "snow_open" }, Enumerable.Range(0, 3).Select(i => Sprite("SnowIconField", i)));
         Run("click SnowIconField ResetField 1");
         Assert.Equal(1, Icons);
         Run("click SnowIconField ReInit");

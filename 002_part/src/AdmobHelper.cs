@@ -19,6 +19,7 @@ public class AdmobHelper
     // Rewarded video references for admob's library
     private static RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
     private static bool rewardBasedEventHandlersSet = false;
+    private static bool rewardBasedVideoRewarded = false;
 
     public static void Init(bool forChildren = false)
     {
@@ -155,10 +156,11 @@ public class AdmobHelper
     }
 
     /// <summary>
-    /// Only logs the reward; the interface is told to grant it when the video closes.
+    /// Logs and notes the reward; the interface is told to grant it when the video closes.
     /// </summary>
     private static void HandleRewardBasedVideoRewarded(object sender, Reward e)
     {
+        rewardBasedVideoRewarded = true;
         string type = e.Type;
         double amount = e.Amount;
         Debug.Log("User rewarded with: " + amount.ToString() + " " + type);
@@ -170,9 +172,13 @@ public class AdmobHelper
         
         AudioPlayer.Instance.PauseAudio(false);
 
-        // Closing grants the reward whether or not the rewarded event fired, so a video closed
-        // early still reaches OnRewardedVideoComplete.
-        Controller.Instance.UIController.OnRewardedVideoComplete();
+        // Closing grants the reward only if the rewarded event fired; a video closed early closes
+        // the offer, as a failed load does.
+        if (rewardBasedVideoRewarded)
+            Controller.Instance.UIController.OnRewardedVideoComplete();
+        else
+            Controller.Instance.UIController.OnRewardedClosePopup();
+        rewardBasedVideoRewarded = false;
 
     }
 
@@ -200,13 +206,14 @@ public class AdmobHelper
         string ADUNIT_REWARDED_ID = "rewardedVideo";
         ShowOptions options = new ShowOptions();
         options.resultCallback = HandleShowResult;
-        // When the unit is not ready nothing is shown and no callback fires, yet true is still
-        // returned, so the caller gets no close or complete signal.
+        // When the unit is not ready nothing is shown and no callback fires, so false is
+        // returned and the caller closes the offer itself.
         if (Advertisement.IsReady(ADUNIT_REWARDED_ID))
         {
             Advertisement.Show(ADUNIT_REWARDED_ID, options);
+            return true;
         }
-        return true;
+        return false;
 
     }
     

@@ -74,7 +74,7 @@ public class BaseBall : MonoBehaviour
         // snowBalls needs an entry for every GameStep value.
         _visual = Instantiate(Controller.Instance.BallController.snowBalls[_type]);
         _visual.transform.SetParent(transform);
-        _visual.transform.position = Vector3.zero;
+        _visual.transform.localPosition = Vector3.zero;
     }
     #endregion Init
 

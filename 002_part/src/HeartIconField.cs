@@ -63,24 +63,25 @@ public class HeartIconField : MonoBehaviour {
     {
         if (heartCount >= 0)
         {
+            // The index is spent at once, so another call during the quarter-second tween takes
+            // the next heart.
+            GameObject heart = children[heartCount--];
             if (animated)
             {
-                // The scale pulses up to 1.15 and then TweenReady greys the heart, resets its
-                // scale and decrements the index.
-                iTween.ValueTo(children[heartCount], iTween.Hash("from", 1, "to", 1.15f, "onupdate", (System.Action<object>)((newVal) =>
+                // The scale pulses up to 1.15 and then TweenReady greys the heart and resets its
+                // scale.
+                iTween.ValueTo(heart, iTween.Hash("from", 1, "to", 1.15f, "onupdate", (System.Action<object>)((newVal) =>
                 {
-                    // Reads heartCount on every update; another call during the quarter-second
-                    // tween targets the same heart until it completes.
-                    children[heartCount].transform.localScale = new Vector3((float)newVal, (float)newVal, (float)newVal);
+                    heart.transform.localScale = new Vector3((float)newVal, (float)newVal, (float)newVal);
                 }),
                      "oncomplete", "TweenReady",
-                    "oncompleteparams", children[heartCount],
+                    "oncompleteparams", heart,
                     "onCompleteTarget", gameObject,
                      "time", 0.25f, "easetype", "spring"));
 
             }else
             { 
-                TweenReady(children[heartCount]);   // skip effect                
+                TweenReady(heart);   // skip effect                
             }
         }
     }
@@ -88,7 +89,6 @@ public class HeartIconField : MonoBehaviour {
     {
         SetImage(param.GetComponent<Image>(), false);
         param.transform.localScale = new Vector3(1, 1, 1);
-        heartCount--;
     }
 
     public void ResetHeartIcons()

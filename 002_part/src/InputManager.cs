@@ -36,9 +36,9 @@ public class InputManager : MonoBehaviour {
 		{
 			// Escape is the Android back button. Sending the task to the back leaves the app
 			// running instead of quitting it.
-			AndroidJavaClass AJC = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject AJO = AJC.GetStatic<AndroidJavaObject>("currentActivity");    
-			AJO.Call<bool>("moveTaskToBack", true);
+			using (AndroidJavaClass AJC = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject AJO = AJC.GetStatic<AndroidJavaObject>("currentActivity"))
+				AJO.Call<bool>("moveTaskToBack", true);
 		}
 	}
 }

@@ -47,9 +47,9 @@ public class MenuManager : MonoBehaviour {
     void Update() {
         // Same back-button handling as InputManager, but BlockInputs does not apply here.
         if(Input.GetKeyDown(KeyCode.Escape)) {
-            AndroidJavaClass AJC = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject AJO = AJC.GetStatic<AndroidJavaObject>("currentActivity");    
-            AJO.Call<bool>("moveTaskToBack", true);
+            using (AndroidJavaClass AJC = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject AJO = AJC.GetStatic<AndroidJavaObject>("currentActivity"))
+                AJO.Call<bool>("moveTaskToBack", true);
         }
     }
 

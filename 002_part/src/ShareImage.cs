@@ -20,6 +20,7 @@ public class ShareImage : MonoBehaviour
         yield return new WaitForEndOfFrame();               
         Texture2D screenTexture = new Texture2D(1080, 1080, TextureFormat.RGB24, true);  //1080x1080!
         screenTexture.Apply();
+        Destroy(screenTexture);
 
         // The bytes come from a TextAsset resource called test; it must exist, or .bytes throws on
         // null.

@@ -77,7 +77,7 @@ public class SliderBehaviour : MonoBehaviour {
 
 	public void ToggleDrag(bool toggle)
 	{
-		isDragged = !DisableDrag();
+		isDragged = toggle;
 	}
 
     private void ScaleCats()
@@ -159,9 +159,9 @@ public class SliderBehaviour : MonoBehaviour {
 
     private void SlideToElement(int i)
     {
-        int itemIndex = PlayerPrefs.GetInt("player");
-        // Offset by one to match the -1 based player numbering used in ScaleCats; the argument is
-        // ignored.
+        int itemIndex = PlayerPrefs.GetInt("player", -1);
+        // Offset by one to match the -1 based player numbering used in ScaleCats (a missing key is
+        // -1, the first cat, as in Awake); the argument is ignored.
         float endPos = -cats[itemIndex+1].anchoredPosition.x;                 // set selected cat to x in middle of screen        
         float value = Mathf.Lerp(content.anchoredPosition.x, endPos, Time.deltaTime * 2.0f);
         // Within 0.1 of the target the slide stops and waits for the next drag.

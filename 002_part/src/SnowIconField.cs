@@ -101,9 +101,7 @@ public class SnowIconField : MonoBehaviour {
     public void ResetIcons()
     {
         SetVisibility(true);
-        // Set to childCount rather than childCount - 1, so this points one past the last icon
-        // until reinitialised.
-        iconCount = childCount;
+        iconCount = childCount - 1;
 
         foreach (GameObject go in children)
             go.GetComponent<Image>().transform.localScale = new Vector3(1, 1, 1);

@@ -140,7 +140,7 @@ public class TouchInput : MonoBehaviour {
         bool valid = true;
         float aimD = ThrowingAngle;
 
-        if (PushPoint.magnitude < MinMagnitude)
+        if (Vector2.Distance(PushPoint, Input.mousePosition) < MinMagnitude)
         {
             valid = false;
         }

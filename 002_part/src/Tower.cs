@@ -62,10 +62,11 @@ public class Tower : MonoBehaviour {
 
     void SetTowerFall()
     {
-        // Runs once; later calls are ignored.
+        // Runs once; later calls are ignored. Without a Controller (the pet game) there are no balls.
         if(!IsFallen)
         {
-            Controller.Instance.BallController.RemoveNextBalls();
+            if(Controller.Instance)
+                Controller.Instance.BallController.RemoveNextBalls();
             IsFallen = true;
         }
     }

@@ -207,8 +207,9 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawning is re-enabled for every state. The switch reads currentState, so SetState must
-    /// already have run for the state that finished animating.
+    /// Spawning is re-enabled for every state but PLAY, where the stage info holds it until its
+    /// blend-out. The switch reads currentState, so SetState must already have run for the state
+    /// that finished animating.
     /// </summary>
     public void AnimationComplete()
     {
@@ -225,7 +226,7 @@ public class UIManager : MonoBehaviour
                 MenuManager.Instance.NewGame();
                 ShowStageInfo(false);
                 pTween.EnableCanvasGroups(false);
-                SpawnScript.Instance.canSpawn = true;
+                SpawnScript.Instance.canSpawn = false;
                 break;
             case UIStates.OVER:
                 crossPromoButton.SetActive(true);
