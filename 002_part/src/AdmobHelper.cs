@@ -238,7 +238,7 @@ public class AdmobHelper
     }
     #endregion
 
-    public static void Destory()
+    public static void Destroy()
     {
     }
     

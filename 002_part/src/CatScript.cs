@@ -10,7 +10,7 @@ public class CatScript : MonoBehaviour {
 	// Constants
 	//---------------------------------------------------------------------------------------------------
 	private const float IDLE_JUMP_FORCE =	20.0f;
-    private const float BASS_MASS = 80.0f;
+    private const float BASE_MASS = 80.0f;
 
     //---------------------------------------------------------------------------------------------------
     // Exported Variables
@@ -157,7 +157,7 @@ public class CatScript : MonoBehaviour {
         {
             _rigidbody2D.freezeRotation = false;
             // The base is made heavy so stacked pets do not push it off the podium.
-            _rigidbody2D.mass = BASS_MASS;
+            _rigidbody2D.mass = BASE_MASS;
             tower = gameObject.AddComponent<Tower>();
             // The base scores after a delay; RaiseScore skips it if the pet was killed meanwhile.
             Invoke("RaiseScore", 2.0f);

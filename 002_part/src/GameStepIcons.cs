@@ -84,7 +84,7 @@ public class GameStepIcons : MonoBehaviour {
             icon.transform.localScale = Vector3.zero;
             // The delay is 0.4 × i, giving 0, 0.4 and 0.8 seconds, so each 0.5 s pop starts before
             // the previous one ends.
-            float d = 0.5f * i - 0.1f * i;
+            float delay = 0.5f * i - 0.1f * i;
 
             iTween.ValueTo(
                 icon,
@@ -98,12 +98,12 @@ public class GameStepIcons : MonoBehaviour {
                     }),
                     "oncomplete", "TweenInReady",
                     "time", 0.5f,
-                    "delay", d,
+                    "delay", delay,
                     "easetype", "spring"
                 )
             );
 
-            StartCoroutine(PlaySound(d));
+            StartCoroutine(PlaySound(delay));
         }
     }
 
@@ -140,10 +140,10 @@ public class GameStepIcons : MonoBehaviour {
         }
     }
 
-    private void ChangeIcon(GameObject param)
+    private void ChangeIcon(GameObject icon)
     {
-        SetImage(param.GetComponent<Image>(), false);
-        param.transform.localScale = new Vector3(1f, 1f, 1f);
+        SetImage(icon.GetComponent<Image>(), false);
+        icon.transform.localScale = new Vector3(1f, 1f, 1f);
         _iconCount--;
 
         // -1 means every icon is used up: after three counts in step 0, or after one count

@@ -85,10 +85,10 @@ public class HeartIconField : MonoBehaviour {
             }
         }
     }
-    void TweenReady(GameObject param)
+    void TweenReady(GameObject heart)
     {
-        SetImage(param.GetComponent<Image>(), false);
-        param.transform.localScale = new Vector3(1, 1, 1);
+        SetImage(heart.GetComponent<Image>(), false);
+        heart.transform.localScale = new Vector3(1, 1, 1);
     }
 
     public void ResetHeartIcons()

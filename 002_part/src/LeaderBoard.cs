@@ -54,10 +54,10 @@ public class LeaderBoard
     }
 
 
-    public static void ReportAchievement(ScoreAchievement achievementID) {
+    public static void ReportAchievement(ScoreAchievement achievement) {
 
         // Only androidID is sent; appleID is never read here.
-        GameCenterLeaderBoard.ReportAchievement(achievementID.androidID);
+        GameCenterLeaderBoard.ReportAchievement(achievement.androidID);
     }
 
 

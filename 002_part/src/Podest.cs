@@ -91,7 +91,7 @@ public class Podest : MonoBehaviour {
 
 	#region Private Functions
 
-	bool CheckMaxDistanceReached2()
+	bool CheckMaxCatDistanceReached()
 	{
 		bool state = false;	
 

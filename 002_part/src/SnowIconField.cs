@@ -91,10 +91,10 @@ public class SnowIconField : MonoBehaviour {
             UIManager.Instance.ShowStageInfo(MenuManager.Instance.Step == 1);
         }
     }
-    void TweenReady(GameObject param)
+    void TweenReady(GameObject icon)
     {
-        SetImage(param.GetComponent<Image>(), false);
-        param.transform.localScale = new Vector3(1, 1, 1);
+        SetImage(icon.GetComponent<Image>(), false);
+        icon.transform.localScale = new Vector3(1, 1, 1);
         iconCount--;
     }
 

@@ -42,15 +42,15 @@ public class SpawnScript : MonoBehaviour {
     #region Properties
     private Vector2 _spawnerDefaultLocalPosition;
 
-	AnimalInfo _playerAnimalInfo_BackingField;
+	AnimalInfo _playerAnimalInfo;
 	AnimalInfo PlayerAnimalInfo
 	{
-		get { return _playerAnimalInfo_BackingField; }
+		get { return _playerAnimalInfo; }
 		set
 		{
-			if (_playerAnimalInfo_BackingField != value)
+			if (_playerAnimalInfo != value)
 			{
-				_playerAnimalInfo_BackingField = value;
+				_playerAnimalInfo = value;
 				
 				_arrowComponent._currentAnimal = value;
 				

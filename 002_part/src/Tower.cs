@@ -33,10 +33,10 @@ public class Tower : MonoBehaviour {
                 return;
         }
 
-        float currrentAngle = transform.rotation.eulerAngles.z;
+        float currentAngle = transform.rotation.eulerAngles.z;
 
         // Euler z lies in 0..360, so above 180 means tilted right; 315 equals -45.
-        if (currrentAngle > 180)
+        if (currentAngle > 180)
         {
             if (transform.rotation.eulerAngles.z < MAX_ANGLE_RIGHT)
                 SetTowerFall();
