@@ -161,9 +161,7 @@ public class AdmobHelper
     private static void HandleRewardBasedVideoRewarded(object sender, Reward e)
     {
         rewardBasedVideoRewarded = true;
-        string type = e.Type;
-        double amount = e.Amount;
-        Debug.Log("User rewarded with: " + amount.ToString() + " " + type);
+        Debug.Log("User rewarded with: " + e.Amount.ToString() + " " + e.Type);
     }
     
     private static void HandleRewardBasedVideoClosed(object sender, EventArgs e)

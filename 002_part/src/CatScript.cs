@@ -189,7 +189,7 @@ public class CatScript : MonoBehaviour {
         else if (MenuManager.Instance.Step == 2 && type == 2 && !isFirstPet)
         {
             SpawnScript.Instance.canSpawn = false;
-            UIManager.Instance.WaitToShowMenu("saveImage"); ;
+            UIManager.Instance.WaitToShowMenu("saveImage");
             SpawnScript.Instance.FirstPet.GetComponent<Rigidbody2D>().freezeRotation = true;
         }
         #endregion

@@ -54,7 +54,6 @@ public class Controller : MonoBehaviour
     {
         GameConfig.GameStep = 0;
         GameConfig.Round = 1;
-        GameConfig.GameStep = 0;
         GameConfig.LastCount = 0;
         GameConfig.LastTempCount = 0;
         GameConfig.OnGameStateChange = false;

@@ -58,7 +58,7 @@ public class GameInput : MonoBehaviour
             }
             else if(Input.GetKeyUp(KeyCode.Mouse0) && pet.State == CatState.Idle) {
                 //tap check
-                var dist = Vector2.Distance(PushPoint, (Vector2)Input.mousePosition);
+                var dist = Vector2.Distance(PushPoint, Input.mousePosition);
                 if(dist > MIN_DRAG_DISTANCE) {
 
                     var vector = MyMath.GetCurrentAimVector(PushPoint, ThrowPower);
@@ -71,8 +71,7 @@ public class GameInput : MonoBehaviour
                     }
 
                     //check invalid vector
-                    var invalidInput = false;
-                    invalidInput = !IsInputValid(vector);
+                    var invalidInput = !IsInputValid(vector);
 
                     // The event is raised only for vectors that pass validation and only when it
                     // has subscribers.

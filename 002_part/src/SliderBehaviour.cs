@@ -63,7 +63,7 @@ public class SliderBehaviour : MonoBehaviour {
         content.sizeDelta = new Vector2((cats.Count - 1) * CAT_DISTANCE + Screen.width, content.sizeDelta.y);
         gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, gameObject.GetComponent<RectTransform>().sizeDelta.y);
         int i = cats.Count;
-		float y = (float)cats[0].localPosition.y;
+		float y = cats[0].localPosition.y;
 		for (; i > 0; i--)
 		{
             Vector3 pos = new Vector3(((i - 1) * CAT_DISTANCE) + Screen.width / 2, y);
@@ -86,7 +86,7 @@ public class SliderBehaviour : MonoBehaviour {
         float value = 0.0f;
         for (; i > 0; i--)
         {
-            float distance = Mathf.Abs((float)cats[i - 1].position.x - (Screen.width / 2));
+            float distance = Mathf.Abs(cats[i - 1].position.x - (Screen.width / 2));
             // Within 50 pixels of the centre counts as centred, so scale reaches 1.1, above
             // SIZE_MAX.
             if (distance < 50.0f) distance = 0.0f;

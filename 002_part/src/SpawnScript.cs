@@ -89,7 +89,7 @@ public class SpawnScript : MonoBehaviour {
 		get
 		{
 			if (children.Count > 0 && children[0].State == CatState.OnTower)
-				return children[0] as CatScript;
+				return children[0];
 			
 			return null;
 		}

@@ -138,13 +138,12 @@ public class TouchInput : MonoBehaviour {
     private bool IsInputValid()
     {
         bool valid = true;
-        float aimD = ThrowingAngle;
 
         if (Vector2.Distance(PushPoint, Input.mousePosition) < MinMagnitude)
         {
             valid = false;
         }
-        else if(aimD >= InvalidAimAngles.x && aimD <= InvalidAimAngles.y)
+        else if(ThrowingAngle >= InvalidAimAngles.x && ThrowingAngle <= InvalidAimAngles.y)
         {
             valid = false;
         }

@@ -24,7 +24,7 @@ public class UIElement : MonoBehaviour
 
 	public void Start ()
 	{
-		this.animator = base.GetComponent<Animator> ();
+		this.animator = GetComponent<Animator> ();
 	}
 
 	private bool AnimatorIsRunning ()
