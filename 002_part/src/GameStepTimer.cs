@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class GameStepTimer : MonoBehaviour {
 
-    private const float TIMER_MINUS = 0.0001f;
+    private const float TIMER_MINUS = GameConfig.TIMER_VALUE;
 
     private bool _running = false;
     private Image _layerFront;

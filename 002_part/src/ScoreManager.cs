@@ -77,7 +77,7 @@ public class ScoreManager : MonoBehaviour {
 
     public int CalculateScore() {
         // score grows with the round and the game step
-        return 5 * GameConfig.Round * (GameConfig.GameStep + 1);
+        return GameConfig.SCORE_FACTOR * GameConfig.Round * (GameConfig.GameStep + 1);
     }
    
 	public void CountScores() {

@@ -187,16 +187,15 @@ public class UIController : MonoBehaviour {
 
         GameConfig.OnGameStateChange = true;
         Controller.Instance.BallController.RemoveCurrent();
-        // Step 0 uses the BarLayout with value 1, and later steps use value 0. GameStepTimer
-        // repeats this rule.
-        elements.gameStepIcons.Layout = (BarLayout)(GameConfig.GameStep == 0 ? 1 : 0);
+        // Step 0 uses the Full layout, and later steps use Width. GameStepTimer repeats this rule.
+        elements.gameStepIcons.Layout = GameConfig.GameStep == 0 ? BarLayout.Full : BarLayout.Width;
         elements.gameStepIcons.Visibility(true);
         elements.gameStepIcons.TweenIn();
     }
 
     public void StartTweenInStepTimer()
     {
-        elements.gameStepTimer.Layout = (BarLayout)(GameConfig.GameStep == 0 ? 1 : 0);
+        elements.gameStepTimer.Layout = GameConfig.GameStep == 0 ? BarLayout.Full : BarLayout.Width;
         elements.gameStepTimer.Visibility(true);
         elements.gameStepTimer.FillBar();
     }

@@ -477,7 +477,7 @@ public class UIManager : MonoBehaviour
         BonusLabelTween bonusTween = bonus.GetComponent<BonusLabelTween>();
         bonusTween.SetCanvasParent(cat.transform);
         // Bonus is 5 × round × (Step + 1); round 3 at step 1 gives 5 × 3 × 2 = 30.
-        bonusTween.SetLabel(5 * Instance.roundCount * (MenuManager.Instance.Step + 1));
+        bonusTween.SetLabel(GameConfig.SCORE_FACTOR * Instance.roundCount * (MenuManager.Instance.Step + 1));
         bonusTween.StartTween();
     }
 }
