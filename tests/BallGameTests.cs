@@ -22,7 +22,7 @@ public abstract class BallTest : GameTest
 
 public class BallGameTests : BallTest
 {
-    // G3 aim and throw
+    // Aim and throw
     [Fact]
     public void AimAndThrow()
     {
@@ -38,7 +38,7 @@ public class BallGameTests : BallTest
         Assert.False(Controller.Instance.TouchController.isEnabled);
     }
 
-    // G4 tower: base, join, score and label; the ghost from the second ball; a resting ball touching a tower ball brings it down
+    // Tower: base, join, score and label; the ghost from the second ball; a resting ball touching a tower ball brings it down
     [Fact]
     public void Tower()
     {
@@ -59,7 +59,7 @@ public class BallGameTests : BallTest
         Assert.Empty(Go("BallParent").transform.Cast<Transform>());
     }
 
-    // G5 steps and rounds: three joins, each on the top ball, end the round; an empty timer after progress moves to step 1
+    // Steps and rounds: three joins, each on the top ball, end the round; an empty timer after progress moves to step 1
     [Fact]
     public void StepsAndRounds()
     {
@@ -74,7 +74,7 @@ public class BallGameTests : BallTest
         Assert.False(Go("StepIcon1").activeSelf);
     }
 
-    // G6 over: final score and highscore shown, kept and posted; shown again after restart
+    // Over: final score and highscore shown, kept and posted; shown again after restart
     [Fact]
     public void OverKeepsHighscore()
     {
@@ -91,7 +91,7 @@ public class BallGameTests : BallTest
         Assert.Equal("0010", Digits("Highscore"));
     }
 
-    // G6 result: capture popup with the score after 1.5 s, closing it leads to Over
+    // Result: capture popup with the score after 1.5 s, closing it leads to Over
     [Fact]
     public void ResultOpensCapture()
     {
@@ -118,7 +118,7 @@ public class BallGameTests : BallTest
         Until(() => Controller.Instance.GameState == GameState.Rewarded);
     }
 
-    // G7 rewarded continue: finished video closes the popup, reports the achievement, refills the timer
+    // Rewarded continue: finished video closes the popup, reports the achievement, refills the timer
     [Fact]
     public void RewardedContinue()
     {
@@ -131,7 +131,7 @@ public class BallGameTests : BallTest
         Assert.True(Go("BarFront").GetComponent<Image>().fillAmount > 0.9f);
     }
 
-    // G8 interstitial: loaded and shown online, its close ends the game
+    // Interstitial: loaded and shown online, its close ends the game
     [Fact]
     public void Interstitial()
     {
@@ -143,7 +143,7 @@ public class BallGameTests : BallTest
         Assert.Equal(GameState.Over, Controller.Instance.GameState);
     }
 
-    // G9 achievements: first ball, lost at step 1
+    // Achievements: first ball, lost at step 1
     [Fact]
     public void Achievements()
     {
@@ -152,7 +152,7 @@ public class BallGameTests : BallTest
         Assert.Equal(100, SocialRecord.Achievements["achievement_11"]);
     }
 
-    // G10 boards
+    // Boards
     [Fact]
     public void Boards()
     {
@@ -162,7 +162,7 @@ public class BallGameTests : BallTest
         Assert.True(Logged("achievements UI shown"));
     }
 
-    // G11 sound toggle
+    // Sound toggle
     [Fact]
     public void SoundToggle()
     {
@@ -181,7 +181,7 @@ public class BallGameTests : BallTest
         Assert.True(AudioPlayer.Instance.IsSoundPlaying("backgroundMusic"));
     }
 
-    // G12 layout switch
+    // Layout switch
     [Fact]
     public void LayoutSwitch()
     {
@@ -195,7 +195,7 @@ public class BallGameTests : BallTest
         Assert.Equal(0, GameConfig.layoutDirection);
     }
 
-    // G13 tutorial
+    // Tutorial
     [Fact]
     public void Tutorial()
     {
@@ -208,7 +208,7 @@ public class BallGameTests : BallTest
         Assert.True(Go("HelpPage").activeSelf);
     }
 
-    // G14 background tiles
+    // Background tiles
     [Fact]
     public void Background()
     {
@@ -220,7 +220,7 @@ public class BallGameTests : BallTest
         Assert.Equal(new[] { 0f, 10f }, bm.transform.Cast<Transform>().Select(t => t.position.y));
     }
 
-    // G15 cheat console
+    // Cheat console
     [Fact]
     public void CheatConsole()
     {
@@ -241,7 +241,7 @@ public class BallGameTests : BallTest
         Assert.False(off);
     }
 
-    // G16 back key
+    // Back key
     [Fact]
     public void BackKey()
     {
@@ -253,7 +253,7 @@ public class BallGameTests : BallTest
         Assert.Equal(3, AndroidJavaObject.Calls.Count(c => c.Contains("moveTaskToBack")));
     }
 
-    // G17 share
+    // Share
     [Fact]
     public void Share()
     {
@@ -264,7 +264,7 @@ public class BallGameTests : BallTest
         Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("startActivity"));
     }
 
-    // G18 sounds
+    // Sounds
     [Fact]
     public void Sounds()
     {
@@ -276,7 +276,7 @@ public class BallGameTests : BallTest
         Assert.DoesNotContain(go, Engine.AllObjects);
     }
 
-    // G19 counters
+    // Counters
     [Fact]
     public void Counters()
     {
@@ -299,7 +299,7 @@ public class BallGameTests : BallTest
         Assert.Equal(0, Go("TimeCounter").GetComponent<CanvasGroup>().alpha);
     }
 
-    // G20 small parts
+    // Small parts
     [Fact]
     public void SmallParts()
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 public class BallRulesTests : BallTest
 {
-    // G3 throw vector: drag / screen * 400, clamped 10..50; a drag of at least 15 px, angle outside 100..260
+    // Throw vector: drag / screen * 400, clamped 10..50; a drag of at least 15 px, angle outside 100..260
     [Theory]
     [InlineData(300, 300, 299, 299, false, 10)]
     [InlineData(300, 300, 250, 300, true, 27.78f)]
@@ -22,7 +22,7 @@ public class BallRulesTests : BallTest
         Assert.Equal(launched ? length : 0, ball.Rigid.velocity.magnitude * 7, 1);
     }
 
-    // G4/G12 landing band: x 0.5..1.1 in layout 0, -1.1..-0.5 in layout 1
+    // Landing band: x 0.5..1.1 in layout 0, -1.1..-0.5 in layout 1
     [Theory]
     [InlineData(0, 0.45f, false)]
     [InlineData(0, 1.15f, false)]
@@ -38,7 +38,7 @@ public class BallRulesTests : BallTest
         Assert.Equal(isBase ? BallState.BaseTower : BallState.Destroy, Ball("Ball_0_0").State);
     }
 
-    // G5 timer drain per frame: 0.0001 * round, 0.001 above 0.0015
+    // Timer drain per frame: 0.0001 * round, 0.001 above 0.0015
     [Theory]
     [InlineData(1, 0.0001f)]
     [InlineData(15, 0.0015f)]
@@ -53,7 +53,7 @@ public class BallRulesTests : BallTest
         Assert.Equal(perFrame * 10, before - bar.fillAmount, 5);
     }
 
-    // G5 empty timer at step 0: progress or any score -> step 1, neither -> over
+    // Empty timer at step 0: progress or any score -> step 1, neither -> over
     [Theory]
     [InlineData(0, false)]
     [InlineData(1, true)]
@@ -67,7 +67,7 @@ public class BallRulesTests : BallTest
         Assert.Equal(nextStep, GameConfig.GameStep == 1);
     }
 
-    // G6 highscore: kept when beaten, not lowered, not kept when the tower fell
+    // Highscore: kept when beaten, not lowered, not kept when the tower fell
     [Theory]
     [InlineData(50, false, 50)]
     [InlineData(0, true, 0)]
@@ -83,7 +83,7 @@ public class BallRulesTests : BallTest
         Assert.Equal(expected.ToString("0000"), Digits("Highscore"));
     }
 
-    // G9 milestones (5 balls, 2 completed rounds) reported once, also in a second game
+    // Milestones (5 balls, 2 completed rounds) reported once, also in a second game
     [Fact]
     public void AchievementsOnceAtMilestones()
     {
@@ -106,7 +106,7 @@ public class BallRulesTests : BallTest
         Assert.Equal(1, Reports("achievement_0"));
     }
 
-    // G7/G8 rewarded outcomes online (video finished, skipped, failed, lost connection, countdown) and offline
+    // Rewarded outcomes online (video finished, skipped, failed, lost connection, countdown) and offline
     [Theory]
     [InlineData(true, "skipped", true)]
     [InlineData(true, "offline", false)]

@@ -1,4 +1,4 @@
-// Cross-promotion (C1-C4 and the rules they rest on) against the server stand-in, in-process on a free port.
+// Cross-promotion and the rules it rests on, against the server stand-in, in-process on a free port.
 using System;
 using System.Diagnostics;
 using System.IO;

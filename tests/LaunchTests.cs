@@ -4,7 +4,7 @@ using Xunit;
 
 public class LaunchTests : GameTest
 {
-    // G1: launch to the menu.
+    // Launch to the menu.
     [Fact]
     public void LaunchReachesTheMenu()
     {
@@ -20,7 +20,7 @@ public class LaunchTests : GameTest
         Assert.Null(GameObject.Find("Spawner"));
     }
 
-    // G2: OnPlayButton to the first ball at the spawn point, round label at 1.
+    // OnPlayButton to the first ball at the spawn point, round label at 1.
     [Fact]
     public void PlayButtonBringsTheFirstBall()
     {

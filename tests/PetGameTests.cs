@@ -25,7 +25,7 @@ public class PetGameTests : GameTest
         return pet;
     }
 
-    // P1: OnPlayButton -> play, AnimationComplete -> NewGame, stage info 1, then the player's pet at the spawner.
+    // OnPlayButton -> play, AnimationComplete -> NewGame, stage info 1, then the player's pet at the spawner.
     [Fact]
     public void PlayStartsThePetGame()
     {
@@ -42,7 +42,7 @@ public class PetGameTests : GameTest
         Assert.Equal(new Vector3(-0.8f, -2f, 0), Go("AnimalParent/Pet_0").transform.position);
     }
 
-    // P1: a locked skin asks the store, which answers unpaid.
+    // A locked skin asks the store, which answers unpaid.
     [Fact]
     public void LockedSkinGoesToTheStore()
     {
@@ -53,7 +53,7 @@ public class PetGameTests : GameTest
         Assert.Equal("intro", State);
     }
 
-    // P2: a valid drag launches the idle pet, the arrow follows and stays as ghost; idle pets hop, park and are thrown again.
+    // A valid drag launches the idle pet, the arrow follows and stays as ghost; idle pets hop, park and are thrown again.
     [Fact]
     public void DragLaunchesThePet()
     {
@@ -78,7 +78,7 @@ public class PetGameTests : GameTest
         Assert.True(next.GetComponent<Rigidbody2D>().velocity.x > 0);
     }
 
-    // P3: base on the podium, a flying pet joins with a label, a pet on the podium after the base dies.
+    // Base on the podium, a flying pet joins with a label, a pet on the podium after the base dies.
     [Fact]
     public void PetsBuildATower()
     {
@@ -102,7 +102,7 @@ public class PetGameTests : GameTest
         Assert.Equal(CatState.Killed, far.State);
     }
 
-    // P4: a stage step by the time bar, then a type-2 pet at step 2 leads to the save image.
+    // A stage step by the time bar, then a type-2 pet at step 2 leads to the save image.
     [Fact]
     public void StagesLeadToTheSaveImage()
     {
@@ -125,7 +125,7 @@ public class PetGameTests : GameTest
         Assert.True(Logged("InterstitialAd: showing"));
     }
 
-    // P5: the reward popup counts down, its video hands the reward on; offline it is game over.
+    // The reward popup counts down, its video hands the reward on; offline it is game over.
     [Fact]
     public void RewardAndOver()
     {
@@ -145,7 +145,7 @@ public class PetGameTests : GameTest
         Assert.Contains(SocialRecord.Scores, s => s.Value == ScoreManager.Instance.Highscore);
     }
 
-    // P6: the picker centres the kept cat, unlocks bought skins; CheckUnlock -> ShowUnlockedCats -> ClosePopup.
+    // The picker centres the kept cat, unlocks bought skins; CheckUnlock -> ShowUnlockedCats -> ClosePopup.
     [Fact]
     public void CatPickerAndUnlocks()
     {
@@ -166,7 +166,7 @@ public class PetGameTests : GameTest
         Assert.Equal(-520, Go("Content").transform.localPosition.x, 0);
     }
 
-    // P7: hearts and snow icons.
+    // Hearts and snow icons.
     [Fact]
     public void IconRows()
     {
@@ -189,7 +189,7 @@ public class PetGameTests : GameTest
         Assert.Equal(3, Icons);
     }
 
-    // P8: blend panel, particle camera, GameOver.
+    // Blend panel, particle camera, GameOver.
     [Fact]
     public void MenuExtras()
     {

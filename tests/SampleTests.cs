@@ -1,4 +1,4 @@
-// The iTween samples' scene (S1, S2), as `dotnet run --project Player -- samples` builds it.
+// The iTween samples' scene, as `dotnet run --project Player -- samples` builds it.
 using System.Linq;
 using UnityEngine;
 using Xunit;
