@@ -72,7 +72,7 @@ public class CrossPromoTests : GameTest, IDisposable
     string[] Files() => Directory.GetFiles(dataPath, "*.png").Select(Path.GetFileName).OrderBy(f => f).ToArray();
 
     [Fact]
-    public void C1_ListBecomesBannersOnceOnline()
+    public void ListBecomesBannersOnceOnline()
     {
         List("en", 1, "a.png|1", "b.png|1");
         Scene.BuildMain();
@@ -88,7 +88,7 @@ public class CrossPromoTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void C2_CacheFirstThenNewerListThenRefresh()
+    public void CacheFirstThenNewerListThenRefresh()
     {
         List("en", 1, "a.png|1", "b.png|1");
         Launch();
@@ -107,7 +107,7 @@ public class CrossPromoTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void C3_BannerScreen()
+    public void BannerScreen()
     {
         List("en", 1, "a.png|1", "e.png|1|");
         Launch();
@@ -130,7 +130,7 @@ public class CrossPromoTests : GameTest, IDisposable
     class Uninitialized : CP { public static void Clear() => initialized = false; }
 
     [Fact]
-    public void C4_SingleBanner()
+    public void SingleBanner()
     {
         Texture2D tex = null;
         string link = null;

@@ -6,7 +6,7 @@ using Xunit;
 public class SampleTests : GameTest
 {
     [Fact]
-    public void S1_MoveAndRotatePingPong()
+    public void MoveAndRotatePingPong()
     {
         Scene.BuildSamples();
         var t = GameObject.Find("Sample").transform;
@@ -20,7 +20,7 @@ public class SampleTests : GameTest
     }
 
     [Fact]
-    public void S2_InfoShowsLabelsAndButtonOpensSite()
+    public void InfoShowsLabelsAndButtonOpensSite()
     {
         Scene.BuildSamples();
         host.Frames(1);
